@@ -255,9 +255,8 @@ public class Achievments : MonoBehaviour
 
 	public void Update()
 	{
-		// Dividing by timeScale keeps banner timing in real seconds when the game is slowed; a
-		// timeScale of zero would give infinity or NaN.
-		if (status != null) status(Time.deltaTime/Time.timeScale);
+		// Unscaled time keeps banner timing in real seconds when the game is slowed or paused.
+		if (status != null) status(Time.unscaledDeltaTime);
 		else
 		{
 			// While the player is inactive the queue waits; if no player was found, the queue

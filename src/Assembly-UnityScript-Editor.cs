@@ -72,16 +72,14 @@ public class ShopMenuPanel : MonoBehaviour
                 if (backBtn.HitTest(Input.mousePosition) || Input.GetKeyDown(KeyCode.Escape))
                 {
                     StartCoroutine(shopManager.ChangeStatus(ShopStatus.mainMenu));
-                }
-            } else
+                } else
             {
                 if (playBtn.gameObject.activeSelf)
                 {
                     if (playBtn.HitTest(Input.mousePosition))
                     {
                         PlayerData.Save(new ActionCallable(GoToGame));
-                    }
-                } else
+                    } else
                 {
                     if (weaponBtn.gameObject.activeSelf)
                     {
@@ -100,6 +98,8 @@ public class ShopMenuPanel : MonoBehaviour
                         }
                     }
                 }
+                }
+            }
             }
         }
     }

@@ -153,12 +153,10 @@ public class GUIManager : UnityEngine.MonoBehaviour
     		
     		}
     		
-    	// The steady-aim cooldown mirrors player.steadyHand and never counts down here. Because
-    	// the guard requires a value above zero, the reset inside never runs and the mask stops
-    	// updating at its last value.
+    	// The steady-aim cooldown mirrors player.steadyHand, which Player counts down.
+    	item3CoolDown = player.steadyHand;
     	if(player.steadyHand > 0){
     		
-    		item3CoolDown = player.steadyHand;
     		
     		if(item3CoolDown <= 0){
     			ResetBulletDamage();
@@ -286,9 +284,7 @@ public class GUIManager : UnityEngine.MonoBehaviour
             
             PlayerData.adrenaline--;
             Achievments.CheckAchievement(AchievementIDs.itemUser);
-            // This checks feelTheRush, while the touch path for the same power-up checks
-            // tooMuchCaffeine, and the S key path swaps them the other way.
-            Achievments.CheckAchievement(AchievementIDs.feelTheRush);
+            Achievments.CheckAchievement(AchievementIDs.tooMuchCaffeine);
            
 
             item3Count.text = "X" + PlayerData.adrenaline;
@@ -305,7 +301,7 @@ public class GUIManager : UnityEngine.MonoBehaviour
 	        PlayerData.itemsUsedToday += countPickItm;
             
             Achievments.CheckAchievement(AchievementIDs.itemUser);
-            Achievments.CheckAchievement(AchievementIDs.tooMuchCaffeine);
+            Achievments.CheckAchievement(AchievementIDs.feelTheRush);
             
             Time.timeScale = 0.2f;
             Time.fixedDeltaTime = 0.05f * Time.timeScale;

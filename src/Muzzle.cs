@@ -11,6 +11,11 @@ public class Muzzle : MonoBehaviour
 	private Material mat;
 	private Color col = Color.white;
 
+	public void Awake()
+	{
+		mat = renderer.material;
+	}
+
 	public void Spawn(Vector3 where, Quaternion direction)
 	{
 		transform.position = where; transform.rotation = direction;

@@ -49,7 +49,7 @@ public class Player : MonoBehaviour {
 	Transform cam;
 	bool isMobile;
 	public virtual void  Start (){
-		PlayerData.Load(LoadDone);
+		PlayerData.Load(new ActionCallable(LoadDone));
 		cam=Camera.main.transform;
 		me=transform;
 		PlayerData.isFromGame=true;
@@ -350,7 +350,7 @@ public class Player : MonoBehaviour {
 		}
 		else if(lerpCtr<2)
 		{
-			gun.transform.localPosition=Vector3.Lerp(Vector3.forward*0.2f+Vector3.down*0.1f,gunPost,lerpCtr);
+			gun.transform.localPosition=Vector3.Lerp(Vector3.forward*0.2f+Vector3.down*0.1f,gunPost,lerpCtr-1);
 			gun.transform.localEulerAngles=Vector3.Lerp(Vector3.right*45,Vector3.zero,lerpCtr-1);
 			float y=gun.transform.localPosition.y+Mathf.Sin(gun.transform.localEulerAngles.x*Mathf.Deg2Rad)*-0.5f;
 			gun.transform.localPosition=new Vector3(gun.transform.localPosition.x,y,gun.transform.localPosition.z);

@@ -59,9 +59,8 @@ public class Supplies : MonoBehaviour {
 						amountText.text = PlayerData.adrenaline.ToString();
 					} else if (yes.gameObject.activeSelf) {
 						if (yes.HitTest(Input.mousePosition)) {
-							// Cash must be strictly above 500, so a player holding exactly 500
-							// cannot buy; the panel closes either way.
-							if (PlayerData.cash>500) {
+							// Cash must be at least 500; the panel closes either way.
+							if (PlayerData.cash>=500) {
 								PlayerData.cash-=500;
 								switch (item) {
 									case itemSupply.adrenaline: PlayerData.adrenaline+=5; break;

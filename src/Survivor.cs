@@ -112,8 +112,6 @@ public class Survivor : MonoBehaviour {
 			// so later frames skip the achievement and the kill count.
 			if(anim.isPlaying){
 				
-				Achievments.CheckAchievement(AchievementIDs.bigZeroFGiven);
-				
 				anim.Stop();
 				SetRigidBodiesKinematic(false);
 				navAgent.Stop(true);
@@ -121,6 +119,7 @@ public class Survivor : MonoBehaviour {
 				// Guards against counting the same death twice if Dead is already scheduled.
 				if(!IsInvoking("Dead")){
 					PlayerData.survivorsKilledToday ++;
+					Achievments.CheckAchievement(AchievementIDs.bigZeroFGiven);
 					Invoke("Dead",5);
 				}
 			}
@@ -246,7 +245,7 @@ public class Survivor : MonoBehaviour {
 			// Copies the first five area costs from Invisibarrier so survivors route around its
 			// barriers; assumes layerCost holds at least five entries.
 			for( i = 0 ; i < 5 ; ++i)
-				navAgent.SetLayerCost(i ,(float)(Invisibarrier.layerCost[i])) ;
+				navAgent.SetLayerCost(i ,(float)(int)(Invisibarrier.layerCost[i])) ;
 
 			this.navAgent.SetDestination(dest);
 		}

@@ -94,8 +94,8 @@ public class WeaponSelect : MonoBehaviour {
 			
 			if (purchaseBtn.gameObject.activeSelf) {
                     if (purchaseBtn.HitTest(Input.mousePosition)) {
-                        // Requires strictly more cash than the price.
-                        if (PlayerData.cash>currentGun.price) {
+                        // Requires at least the price in cash.
+                        if (PlayerData.cash>=currentGun.price) {
                             // buy the gun
                             PlayerData.cash-=currentGun.price;
                             // Zeroing the price marks the gun as owned so SetGun shows the

@@ -119,6 +119,7 @@ public class Zombie : MonoBehaviour {
 				if(health.partHit.name.IndexOf("Head")>=0){
 					PlayerData.cash += 3*cashGain ;
 					PlayerData.headShotToday++;
+					PlayerData.headShotTotal++;
 					PlayerData.zombieKilledToday++;
 					PlayerData.headShotStreak++;
 					Achievments.CheckAchievement(AchievementIDs.melonPopper);

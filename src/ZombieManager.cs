@@ -122,9 +122,9 @@ public class ZombieManager : MonoBehaviour {
 		if(hit. collider.CompareTag("Ground")){
               
 			enemyPosition.y=hit.point.y;
- 			screenVec= Camera.main.WorldToViewportPoint(g.transform.position);
-			// The respawn happens only when the pooled zombie's current position is outside the
-			// viewport, with a 0.1 margin on every side.
+ 			screenVec= Camera.main.WorldToViewportPoint(enemyPosition);
+			// The respawn happens only when the spawn point is outside the viewport, with a 0.1
+			// margin on every side.
 			if(screenVec.x<-0.1f||screenVec.x>1.1f||screenVec.y<-0.1f|| screenVec.y>1.1f){
 			(g.GetComponent(typeof(Zombie)) as Zombie).ReSpawn(enemyPosition);
 			

@@ -1,0 +1,44 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// The player's messenger (BBM) session. Calls go to the messenger platform, and each message it
+/// sends back reaches the current receiver's receive(string).
+/// </summary>
+public static class Connection {
+	public static bool isGuest = true;
+	public static string bbmID = string.Empty;
+	public static string userName = string.Empty;
+	public static List<string> bbmMessageBuffer = new List<string>();
+	public static UnityScript.Lang.Array highScore = new UnityScript.Lang.Array();
+
+	private static GameObject receiver;
+
+	public static void InitBBM () {
+		BBM.Messenger.Init(Receive);
+	}
+
+	public static void SetBBMReceiver (GameObject go) {
+		receiver = go;
+	}
+
+	public static void RegisterBBM () {
+		BBM.Messenger.Register();
+	}
+
+	public static void ShareViaBBM (string text) {
+		BBM.Messenger.Share(text);
+	}
+
+	public static void SendViaBBM (string bbmId, string token) {
+		BBM.Messenger.Send(bbmId, token);
+	}
+
+	public static void OpenBBMContact () {
+		BBM.Messenger.OpenContactPicker();
+	}
+
+	private static void Receive (string message) {
+		if (receiver) receiver.SendMessage("receive", message);
+	}
+}
