@@ -82,8 +82,9 @@ namespace Example
             GameObject g = Find(name);
             if (g == null) return "no object named " + name + "\n";
             string text = g.guiText ? g.guiText.text : g.GetComponent<TextMesh>() ? g.GetComponent<TextMesh>().text : null;
+            string picture = g.guiTexture ? " texture " + (g.guiTexture.texture ? g.guiTexture.texture.name : "none") + " alpha " + g.guiTexture.color.a : "";
             return Path(g) + (g.activeInHierarchy ? " active" : " inactive") + " position " + g.transform.position + " rotation " + g.transform.eulerAngles
-                + (text != null ? " text \"" + text.Replace("\n", "\\n") + "\"" : "") + "\n";
+                + (text != null ? " text \"" + text.Replace("\n", "\\n") + "\"" : "") + picture + "\n";
         }
     }
 }

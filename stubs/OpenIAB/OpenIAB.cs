@@ -1,7 +1,7 @@
 // Stand-in for the OpenIAB in-app billing plug-in (a billing service, not rebuilt here). It logs
 // each call and answers unpaid: a purchase fails. Only a test's own call to AnswerPaid makes it
-// answer paid. Its answers arrive on a later frame, as the plug-in's do, through the static events
-// of OpenIABEventManager.
+// answer paid. Its answers arrive after the call returns, as the plug-in's do, through the static
+// events of OpenIABEventManager, which hands them on in its Update.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -66,7 +66,7 @@ namespace OnePF
     }
 }
 
-/// <summary>The plug-in's event object: it hands the store's answers to the events one frame later.</summary>
+/// <summary>The plug-in's event object: it hands the store's answers to the events in its Update.</summary>
 public class OpenIABEventManager : MonoBehaviour
 {
     public static Action billingSupportedEvent;
