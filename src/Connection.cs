@@ -12,14 +12,16 @@ public static class Connection {
 	public static List<string> bbmMessageBuffer = new List<string>();
 	public static UnityScript.Lang.Array highScore = new UnityScript.Lang.Array();
 
-	private static GameObject receiver;
+	// The platform addresses its receiver by object name, so an object of that name in a later
+	// scene receives too (the Shop's and the Game's main cameras).
+	private static string receiver;
 
 	public static void InitBBM () {
 		BBM.Messenger.Init(Receive);
 	}
 
 	public static void SetBBMReceiver (GameObject go) {
-		receiver = go;
+		receiver = go.name;
 	}
 
 	public static void RegisterBBM () {
@@ -39,6 +41,7 @@ public static class Connection {
 	}
 
 	private static void Receive (string message) {
-		if (receiver) receiver.SendMessage("receive", message);
+		GameObject go = receiver == null ? null : GameObject.Find(receiver);
+		if (go) go.SendMessage("receive", message);
 	}
 }

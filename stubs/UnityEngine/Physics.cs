@@ -191,10 +191,13 @@ namespace UnityEngine
                 }
             Collider[] all = Colliders.ToArray();
             var now = new HashSet<(Collider, Collider)>();
+            var root = all.ToDictionary(c => c, c => c.transform.root);
+            var bodied = all.Where(c => c.attachedRigidbody).ToHashSet();
+            var box = all.ToDictionary(c => c, c => c.bounds);
             foreach (Collider trigger in all.Where(c => c.isTrigger))
                 foreach (Collider other in all)
-                    if (other != trigger && other.transform.root != trigger.transform.root && !now.Contains((other, trigger))
-                        && (trigger.attachedRigidbody || other.attachedRigidbody) && Overlap(trigger, other))
+                    if (other != trigger && (bodied.Contains(trigger) || bodied.Contains(other)) && !ReferenceEquals(root[other], root[trigger])
+                        && !now.Contains((other, trigger)) && !Apart(box[trigger], box[other]) && Overlap(trigger, other))
                         now.Add((trigger, other));
             foreach (var pair in now) Report(pair, touching.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter");
             foreach (var pair in touching.Where(p => !now.Contains(p) && p.Item1.live && p.Item2.live)) Report(pair, "OnTriggerExit");
@@ -205,10 +208,13 @@ namespace UnityEngine
         {
             if (a is SphereCollider s) return Within(s, b);
             if (b is SphereCollider s2) return Within(s2, a);
-            Bounds x = a.bounds, y = b.bounds;
+            return !Apart(a.bounds, b.bounds);
+        }
+        static bool Apart(Bounds x, Bounds y)
+        {
             for (int i = 0; i < 3; i++)
-                if (Mathf.Abs(x.center[i] - y.center[i]) > x.extents[i] + y.extents[i]) return false;
-            return true;
+                if (Mathf.Abs(x.center[i] - y.center[i]) > x.extents[i] + y.extents[i]) return true;
+            return false;
         }
         static bool Within(SphereCollider s, Collider other)
         {
