@@ -126,9 +126,10 @@ namespace UnityEngine
         static bool Startable(MonoBehaviour mb) => !mb.started && mb.awoken && mb.enabled && !mb.destroyed && mb.gameObject.live;
         static bool Running(MonoBehaviour mb) => mb.started && mb.enabled && !mb.destroyed && mb.gameObject.live;
 
+        /// <summary>Only what was running when the phase began; what a script switches on gets the message from the next frame.</summary>
         static void Broadcast(string message)
         {
-            foreach (MonoBehaviour mb in Behaviours)
+            foreach (MonoBehaviour mb in Behaviours.Where(Running).ToArray())
                 if (Running(mb)) Send(mb, message);
         }
 
@@ -155,6 +156,7 @@ namespace UnityEngine
             if (go.isAsset || loading) return;
             var list = new List<MonoBehaviour>();
             Collect(go, list);
+            if (active) foreach (NavMeshAgent agent in go.GetComponentsInChildren(typeof(NavMeshAgent))) agent.Reactivate();
             foreach (MonoBehaviour mb in list)
             {
                 if (mb.destroyed) continue;

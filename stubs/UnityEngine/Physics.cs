@@ -256,6 +256,8 @@ namespace UnityEngine
         }
         public void Stop(bool stopUpdates = false) => stopped = true;
         public void Resume() => stopped = false;
+        /// <summary>An agent switched on again starts afresh, with no path and not stopped.</summary>
+        internal void Reactivate() { stopped = false; hasPath = false; }
         public void SetLayerCost(int layer, float cost) => layerCosts[layer] = cost;
         public float GetLayerCost(int layer) => layerCosts.TryGetValue(layer, out float c) ? c : 1;
 
