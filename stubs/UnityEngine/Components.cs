@@ -66,7 +66,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView = 60;
-        public float nearClipPlane = 0.3f;
 
         /// <summary>The enabled camera tagged MainCamera in the active scene, or null.</summary>
         public static Camera main =>
@@ -80,11 +79,6 @@ namespace UnityEngine
             float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
             float depth = v.z == 0 ? 1e-6f : v.z;
             return new Vector3(0.5f + v.x / (depth * h * aspect) * 0.5f, 0.5f + v.y / (depth * h) * 0.5f, v.z);
-        }
-        public Vector3 WorldToScreenPoint(Vector3 p)
-        {
-            Vector3 v = WorldToViewportPoint(p);
-            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
         }
         public Vector3 ViewportToWorldPoint(Vector3 v)
         {
@@ -116,14 +110,13 @@ namespace UnityEngine
     {
         public string text = string.Empty;
         public Color color = Color.white;
-        public Material material;
     }
     public class TextMesh : Component { public string text = string.Empty; }
 
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float time, pitch = 1, volume = 1;
+        public float time, pitch = 1;
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; time = 0; }
@@ -185,7 +178,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class LightmapData { public Texture2D lightmapFar, lightmapNear; }
+    public sealed class LightmapData { public Texture2D lightmapFar; }
     public static class LightmapSettings { public static LightmapData[] lightmaps = new LightmapData[0]; }
     public static class RenderSettings
     {

@@ -139,8 +139,6 @@ namespace UnityEngine
 
         public static GameObject FindGameObjectWithTag(string tag) =>
             Host.sceneObjects.FirstOrDefault(go => !go.destroyed && go.tag == tag && go.activeInHierarchy);
-        public static GameObject[] FindGameObjectsWithTag(string tag) =>
-            Host.sceneObjects.Where(go => !go.destroyed && go.tag == tag && go.activeInHierarchy).ToArray();
     }
 
     public class Component : Object
@@ -203,14 +201,12 @@ namespace UnityEngine
             Host.Advance(r);
             return new Coroutine();
         }
-        public void StopAllCoroutines() => routines.Clear();
 
         public void Invoke(string method, float time) => invocations.Add(new Invocation { method = method, due = Time.time + time, repeat = -1 });
         public void InvokeRepeating(string method, float time, float repeatRate) => invocations.Add(new Invocation { method = method, due = Time.time + time, repeat = repeatRate });
         public void CancelInvoke() => invocations.Clear();
         public void CancelInvoke(string method) => invocations.RemoveAll(i => i.method == method);
         public bool IsInvoking(string method) => invocations.Any(i => i.method == method);
-        public bool IsInvoking() => invocations.Count > 0;
     }
 
     public sealed class Coroutine { }
@@ -292,7 +288,6 @@ namespace UnityEngine
             Vector3 v = Quaternion.Inverse(localRotation) * ((parentTransform == null ? p : parentTransform.InverseTransformPoint(p)) - localPosition);
             return new Vector3(Div(v.x, localScale.x), Div(v.y, localScale.y), Div(v.z, localScale.z));
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
         /// <summary>A child by name, or by a path of names separated by '/'.</summary>
         public Transform Find(string path)

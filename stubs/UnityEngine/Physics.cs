@@ -237,13 +237,12 @@ namespace UnityEngine
     /// <summary>Walks straight to its destination at its speed, facing the way it walks.</summary>
     public class NavMeshAgent : Behaviour, IFrameUpdate
     {
-        public float speed = 3.5f, angularSpeed = 120, acceleration = 8, stoppingDistance;
+        public float speed = 3.5f, angularSpeed = 120;
         public bool autoRepath = true;
         public Vector3 destination { get; private set; }
         public bool hasPath { get; private set; }
         public bool pathPending => false;
         public NavMeshPathStatus pathStatus { get; private set; } = NavMeshPathStatus.PathComplete;
-        public float remainingDistance => hasPath ? Vector3.Distance(transform.position, destination) : 0;
         readonly Dictionary<int, float> layerCosts = new Dictionary<int, float>();
         bool stopped;
 
@@ -266,7 +265,7 @@ namespace UnityEngine
             if (!enabled || !hasPath || stopped) return;
             Vector3 to = destination - transform.position;
             float step = speed * deltaTime;
-            if (to.magnitude <= Mathf.Max(stoppingDistance, step))
+            if (to.magnitude <= step)
             {
                 if (step > 0) { transform.position = destination; hasPath = false; }
                 return;

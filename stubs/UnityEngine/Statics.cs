@@ -17,12 +17,11 @@ namespace UnityEngine
         public static int frameCount;
     }
 
-    public enum KeyCode { None, Space, Escape, A, D, R, S, Return, Backspace, UpArrow, DownArrow, LeftArrow, RightArrow }
+    public enum KeyCode { None, Space, Escape, A, D, R, S }
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position, deltaPosition;
         public TouchPhase phase;
     }
@@ -37,7 +36,6 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => held[button];
         public static bool GetMouseButtonDown(int button) => down[button];
         public static bool GetMouseButtonUp(int button) => up[button];
-        public static bool GetKey(KeyCode key) => keysHeld.Contains(key);
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
         public static bool GetKeyUp(KeyCode key) => keysUp.Contains(key);
         public static int touchCount => touches.Count;
@@ -55,7 +53,7 @@ namespace UnityEngine
             (isDown ? keysDown : keysUp).Add(key);
         }
         internal static void AddTouch(Vector2 position, TouchPhase phase) =>
-            touches.Add(new Touch { fingerId = touches.Count, position = position, phase = phase });
+            touches.Add(new Touch { position = position, phase = phase });
         internal static void EndFrame()
         {
             Array.Clear(down); Array.Clear(up);
@@ -103,17 +101,13 @@ namespace UnityEngine
         public static void Save() => File.WriteAllText(path, JsonSerializer.Serialize(Values()));
 
         public static void SetInt(string key, int value) => Set(key, "i" + value);
-        public static void SetFloat(string key, float value) => Set(key, "f" + value.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
         public static void SetString(string key, string value) => Set(key, "s" + value);
         public static int GetInt(string key, int defaultValue = 0) =>
             Values().TryGetValue(key, out string v) && v[0] == 'i' ? int.Parse(v.Substring(1)) : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) =>
-            Values().TryGetValue(key, out string v) && v[0] == 'f' ? float.Parse(v.Substring(1), System.Globalization.CultureInfo.InvariantCulture) : defaultValue;
         public static string GetString(string key, string defaultValue = "") =>
             Values().TryGetValue(key, out string v) && v[0] == 's' ? v.Substring(1) : defaultValue;
         public static bool HasKey(string key) => Values().ContainsKey(key);
         public static void DeleteKey(string key) { if (Values().Remove(key)) Save(); }
-        public static void DeleteAll() { Values().Clear(); Save(); }
         public static IReadOnlyDictionary<string, string> All => Values();
     }
 
@@ -130,7 +124,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Host.Log(message == null ? "Null" : message.ToString());
-        public static void LogWarning(object message) => Host.Log("[warning] " + message);
         public static void LogError(object message) => Host.Log("[error] " + message);
     }
 }
