@@ -53,12 +53,13 @@ namespace Example
 
         /// <summary>An object by name or by the end of its path, active ones first.</summary>
         public static GameObject Find(string name) =>
-            Host.SceneObjects.Where(g => g.name == name || Path(g).EndsWith("/" + name) || Path(g) == name)
-                .OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault();
+            Host.SceneObjects.Where(g => Named(g, name)).OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault();
+
+        static bool Named(GameObject g, string name) => g.name == name || Path(g) == name || Path(g).EndsWith("/" + name);
 
         static Vector3 Centre(string name)
         {
-            GameObject go = Host.SceneObjects.FirstOrDefault(g => g.activeInHierarchy && g.guiTexture && (g.name == name || Path(g).EndsWith("/" + name) || Path(g) == name));
+            GameObject go = Host.SceneObjects.FirstOrDefault(g => g.activeInHierarchy && g.guiTexture && Named(g, name));
             if (go == null) throw new ArgumentException("no active GUITexture named " + name);
             return Host.CentreOf(go.guiTexture);
         }

@@ -36,7 +36,7 @@ namespace Example
             shop.itemManager = items;
             shop.moreCash = Button("moreCash", cashTag);
             shop.mainMenu = Menu(gui, gav3, loading);
-            shop.shopMenu = Make<ShopMenuPanel>("ShopMenu", gui, p => p.loadingScreen = loading);
+            shop.shopMenu = Script<ShopMenuPanel>("ShopMenu", gui, p => p.loadingScreen = loading);
             shop.shopMenu.itemSlot = Many<GUIText>("itemSlot", shop.shopMenu.transform, 3);
             shop.weaponSelect = Weapons(gui);
             shop.customization = shop.weaponSelect.customization;
@@ -67,7 +67,7 @@ namespace Example
 
         static MainMenu Menu(Transform gui, GoogleAnalyticsV3 gav3, GameObject loading)
         {
-            MainMenu m = Make<MainMenu>("MainMenu", gui, s => { s.gav3 = gav3; s.loadingScreen = loading; });
+            MainMenu m = Script<MainMenu>("MainMenu", gui, s => { s.gav3 = gav3; s.loadingScreen = loading; });
             Into(m.mainScreen, m.nameTag, m.startBtn, m.achieveBtn, m.highScoreBtn, m.settingsBtn, m.creditsBtn);
             Into(m.settingsScreen, m.invertXON, m.invertYON, m.goreON, m.soundON, m.musicXON, m.LogOut,
                 m.invertXOFF, m.invertYOFF, m.goreOFF, m.soundOFF, m.musicXOFF, m.settingsBackBtn);
@@ -110,15 +110,6 @@ namespace Example
             Customization c = w.customization = Script<Customization>("Customization", w.transform);
             Into(c.confirmation, c.confirmationText, c.from, c.to, c.cost, c.upgrade, c.back2Btn);
             return w;
-        }
-
-        /// <summary>A script whose shared fields are set before Fill gives the others their own objects.</summary>
-        static T Make<T>(string name, Transform parent, Action<T> shared) where T : MonoBehaviour
-        {
-            T script = Go(name, parent).AddComponent<T>();
-            shared(script);
-            Fill(script);
-            return script;
         }
 
         static void Into(GameObject parent, params Component[] parts)

@@ -51,7 +51,7 @@ public static class PlayerData {
 		if (saveGuns) {
 			foreach (Gun gun in guns) {
 				if (gun == null) continue;
-				PlayerPrefs.SetInt("gun_" + gun.gameObject.name.Replace("(Clone)", string.Empty),
+				PlayerPrefs.SetInt(GunKey(gun.gameObject.name),
 					gun.damageLevel + gun.zoomLevel * 100 + gun.magLevel * 10000 + gun.stabilityLevel * 1000000);
 			}
 		}
@@ -81,14 +81,19 @@ public static class PlayerData {
 			if (id != AchievementIDs.maxValue)
 				typeof(Achievments).GetField(id.ToString()).SetValue(null, PlayerPrefs.GetInt("achievement_" + id, 0) == 1);
 		foreach (Gun gun in guns) {
-			int levels = PlayerPrefs.GetInt("gun_" + gun.gameObject.name.Replace("(Clone)", string.Empty), 0);
+			int levels = PlayerPrefs.GetInt(GunKey(gun.gameObject.name), 0);
 			gun.damageLevel = levels % 100;
 			gun.zoomLevel = levels % 10000 / 100;
 			gun.magLevel = levels % 1000000 / 10000;
 			gun.stabilityLevel = levels / 1000000;
 		}
-		currentGunStats = PlayerPrefs.GetInt("gun_" + primary, 0);
+		currentGunStats = PlayerPrefs.GetInt(GunKey(primary), 0);
 		if (callback != null) callback.Call(new object[0]);
+	}
+
+	// A gun's levels are kept under its prefab's name; instances carry "(Clone)".
+	private static string GunKey (string gunName) {
+		return "gun_" + gunName.Replace("(Clone)", string.Empty);
 	}
 
 	private static List<string> Split (string list) {

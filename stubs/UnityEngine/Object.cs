@@ -352,6 +352,7 @@ namespace UnityEngine
         static GameObject CopyTree(GameObject source, Transform parent, Dictionary<object, object> map)
         {
             var go = new GameObject(source.name) { tag = source.tag, layer = source.layer };
+            if (parent != null) go.transform.SetParentRaw(parent);
             map[source] = go;
             go.SetActive(source.activeSelf);
             Transform t = go.transform;
@@ -370,7 +371,7 @@ namespace UnityEngine
                 Host.Added(copy, false);
             }
             foreach (Transform child in source.transform.children.ToArray())
-                if (!child.destroyed) CopyTree(child.gameObject, t, map).transform.SetParentRaw(t);
+                if (!child.destroyed) CopyTree(child.gameObject, t, map);
             return go;
         }
 

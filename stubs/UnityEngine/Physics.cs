@@ -197,18 +197,20 @@ namespace UnityEngine
             foreach (Collider trigger in all.Where(c => c.isTrigger))
                 foreach (Collider other in all)
                     if (other != trigger && (bodied.Contains(trigger) || bodied.Contains(other)) && !ReferenceEquals(root[other], root[trigger])
-                        && !now.Contains((other, trigger)) && !Apart(box[trigger], box[other]) && Overlap(trigger, other))
+                        && !now.Contains((other, trigger)) && Touch(trigger, box[trigger], other, box[other]))
                         now.Add((trigger, other));
             foreach (var pair in now) Report(pair, touching.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter");
             foreach (var pair in touching.Where(p => !now.Contains(p) && p.Item1.live && p.Item2.live)) Report(pair, "OnTriggerExit");
             touching = now;
         }
 
-        static bool Overlap(Collider a, Collider b)
+        /// <summary>Boxes touch when their bounds do; a sphere needs its radius to reach the other.</summary>
+        static bool Touch(Collider a, Bounds ab, Collider b, Bounds bb)
         {
-            if (a is SphereCollider s) return Within(s, b);
-            if (b is SphereCollider s2) return Within(s2, a);
-            return !Apart(a.bounds, b.bounds);
+            if (Apart(ab, bb)) return false;
+            if (a is SphereCollider) return Within(ab, b, bb);
+            if (b is SphereCollider) return Within(bb, a, ab);
+            return true;
         }
         static bool Apart(Bounds x, Bounds y)
         {
@@ -216,12 +218,11 @@ namespace UnityEngine
                 if (Mathf.Abs(x.center[i] - y.center[i]) > x.extents[i] + y.extents[i]) return true;
             return false;
         }
-        static bool Within(SphereCollider s, Collider other)
+        static bool Within(Bounds sphere, Collider other, Bounds ob)
         {
-            Bounds b = s.bounds;
-            float r = b.extents.x;
-            if (other is SphereCollider o) return Vector3.Distance(b.center, o.bounds.center) < r + o.bounds.extents.x;
-            return Vector3.Distance(other.ClosestPoint(b.center), b.center) < r;
+            float r = sphere.extents.x;
+            if (other is SphereCollider) return Vector3.Distance(sphere.center, ob.center) < r + ob.extents.x;
+            return Vector3.Distance(other.ClosestPoint(sphere.center), sphere.center) < r;
         }
 
         static void Report((Collider, Collider) pair, string message)
@@ -243,7 +244,7 @@ namespace UnityEngine
         public bool hasPath { get; private set; }
         public bool pathPending => false;
         public NavMeshPathStatus pathStatus { get; private set; } = NavMeshPathStatus.PathComplete;
-        readonly Dictionary<int, float> layerCosts = new Dictionary<int, float>();
+        Dictionary<int, float> layerCosts = new Dictionary<int, float>();
         bool stopped;
 
         public bool SetDestination(Vector3 target)
@@ -277,7 +278,7 @@ namespace UnityEngine
         internal override Component CloneComponent()
         {
             var a = (NavMeshAgent)base.CloneComponent();
-            typeof(NavMeshAgent).GetField(nameof(layerCosts), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(a, new Dictionary<int, float>(layerCosts));
+            a.layerCosts = new Dictionary<int, float>(layerCosts);
             return a;
         }
     }
