@@ -7,7 +7,7 @@ using UnityEngine;
 namespace Example
 {
     /// <summary>
-    /// The typed commands, one a line: wait S, click NAME, tap NAME, key KEYCODE, drag DX DY [right],
+    /// The typed commands, one a line: wait S, click NAME, tap NAME, key KEYCODE, drag DX DY [right|touch],
     /// mouse X Y, message TEXT, show [NAME]. Each returns what it prints.
     /// </summary>
     public static class Commands
@@ -35,6 +35,12 @@ namespace Example
                     Host.Key(key, true); Host.Step();
                     Host.Key(key, false); Host.Step();
                     return "";
+                case "drag" when words.Length > 3 && words[3] == "touch":
+                    Vector3 finger = Input.mousePosition, move = new Vector3(Number(words[1]), Number(words[2]), 0) / 10;
+                    Host.Touch(finger, TouchPhase.Began); Host.Step();
+                    for (int i = 0; i < 10; i++) { finger += move; Host.Touch(finger, TouchPhase.Moved); Host.Step(); }
+                    Host.Touch(finger, TouchPhase.Ended); Host.Step();
+                    return "";
                 case "drag":
                     int button = words.Length > 3 && words[3] == "right" ? 1 : 0;
                     var step = new Vector3(Number(words[1]), Number(words[2]), 0) / 10;
@@ -42,7 +48,7 @@ namespace Example
                     for (int i = 0; i < 10; i++) { Host.MouseTo(Input.mousePosition + step); Host.Step(); }
                     Host.MouseButton(button, false); Host.Step();
                     return "";
-                case "mouse": Host.MouseTo(new Vector3(Number(words[1]), Number(words[2]), 0)); return "";
+                case "mouse": Host.MouseTo(new Vector3(Number(words[1]), Number(words[2]), 0)); Host.Step(); return "";
                 case "message": BBM.Messenger.Deliver(rest); return "";
                 case "show": return rest.Length == 0 ? Show() : Show(rest);
                 default: return "unknown command: " + words[0];

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 
 namespace Example
@@ -6,7 +7,8 @@ namespace Example
     /// <summary>
     /// Plays Unity's part: registers the scenes, loads the first one (Splash) and runs the typed
     /// commands from standard input. Options: --prefs FILE (where PlayerPrefs are kept; default
-    /// playerprefs.json in the working folder).
+    /// playerprefs.json in the working folder), --android (runs as the phone: Application.platform
+    /// is Android).
     /// </summary>
     public static class Program
     {
@@ -21,6 +23,7 @@ namespace Example
         {
             int prefs = Array.IndexOf(args, "--prefs");
             Setup(prefs >= 0 ? args[prefs + 1] : "playerprefs.json");
+            if (args.Contains("--android")) Application.platform = RuntimePlatform.Android;
             Host.LoadScene("Splash");
             string line;
             while (!Host.QuitRequested && (line = Console.ReadLine()) != null)

@@ -149,6 +149,30 @@ namespace Tests
         }
 
         [Fact]
+        public void J21_OnThePhoneTouchesAimZoomFireReloadAndTapTheMenus()
+        {
+            Play(() => Application.platform = RuntimePlatform.Android);
+            Game.Do("wait 7.1", "mouse 400 240");
+            float yaw = View.eulerAngles.y;
+            Game.Do("drag 50 0 touch");
+            Assert.InRange(Mathf.DeltaAngle(yaw, View.eulerAngles.y), 14, 15);
+            Game.Do("tap zoomBtn", "wait 0.4");
+            Assert.Equal(22.5f, Camera.main.fieldOfView);
+            Vector3 knob = Host.CentreOf(Game.Get<GUITexture>("slider"));
+            Game.Do($"mouse {knob.x} {knob.y}", "drag 0 -60 touch", "wait 0.1");
+            Assert.Equal(45 / (2 * (.5f + .5f * (.2f + (knob.y - 60) / 480 - .43f) / .37f)), Camera.main.fieldOfView, 2);
+            Game.Do("tap shootBtn");
+            Assert.Equal(Gun.capacityFinal - 1, Gun.ammo);
+            Game.Do("tap reloadBtn", "wait 3");
+            Assert.Equal(Gun.capacityFinal, Gun.ammo);
+            Game.Do("tap zoomOutBtn", "wait 0.4");
+            Assert.Equal(45, Camera.main.fieldOfView);
+            Game.Do("tap pauseBtn", "wait 0.2", "tap resumeBtn");
+            Assert.Equal((false, 1f), (Game.Find("Pause").activeSelf, Time.timeScale));
+            Game.NoErrors();
+        }
+
+        [Fact]
         public void J22_BulletsHitAndBleedOrBloomOrSpark()
         {
             Play();

@@ -51,11 +51,11 @@ namespace Tests
             Assert.False(Game.Logged("[messenger] register"));
             Assert.Equal("Connecting To Server", Game.Get<GUIText>("Top Text").text);
             Application.platform = RuntimePlatform.Android;
-            Game.Do("click btn_login");
+            Game.Do("tap btn_login");
             Assert.True(Game.Logged("[messenger] register"));
             Assert.Equal("Login Failed", Game.Get<GUIText>("Top Text").text);
             Assert.False(Game.Find("login").activeSelf);
-            Game.Do("click BackBtn");
+            Game.Do("tap BackBtn");
             Assert.True(Game.Find("login").activeSelf);
             Assert.False(Game.Find("Connecting").activeSelf);
             Assert.Equal("LogIn", Application.loadedLevelName);

@@ -32,6 +32,7 @@ namespace UnityEngine
         static bool[] held = new bool[3], down = new bool[3], up = new bool[3];
         static HashSet<KeyCode> keysHeld = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
         static List<Touch> touches = new List<Touch>();
+        static List<Vector2> lastTouches = new List<Vector2>();
 
         public static bool GetMouseButton(int button) => held[button];
         public static bool GetMouseButtonDown(int button) => down[button];
@@ -52,12 +53,21 @@ namespace UnityEngine
             if (isDown ? !keysHeld.Add(key) : !keysHeld.Remove(key)) return;
             (isDown ? keysDown : keysUp).Add(key);
         }
-        internal static void AddTouch(Vector2 position, TouchPhase phase) =>
-            touches.Add(new Touch { position = position, phase = phase });
+        /// <summary>A touch carries its move since the last frame; on a phone the first touch is also the mouse (position and button 0), as in Unity.</summary>
+        internal static void AddTouch(Vector2 position, TouchPhase phase)
+        {
+            int i = touches.Count;
+            Vector2 delta = phase != TouchPhase.Began && i < lastTouches.Count ? position - lastTouches[i] : default;
+            touches.Add(new Touch { position = position, deltaPosition = delta, phase = phase });
+            if (i > 0 || Application.platform != RuntimePlatform.Android && Application.platform != RuntimePlatform.IPhonePlayer) return;
+            mousePosition = position;
+            SetButton(0, phase != TouchPhase.Ended && phase != TouchPhase.Canceled);
+        }
         internal static void EndFrame()
         {
             Array.Clear(down); Array.Clear(up);
             keysDown.Clear(); keysUp.Clear();
+            lastTouches = touches.ConvertAll(t => t.position);
             touches.Clear();
         }
     }
