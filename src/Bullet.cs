@@ -203,7 +203,10 @@ public class Bullet : MonoBehaviour
             if (ctr < 0)
             {
                 PlayerData.headShotStreak = 0;
-                gameObject.SetActive(false);
+                if (isCinematic)
+                    CinematicEnd();
+                else
+                    gameObject.SetActive(false);
             }
             // Sweeps from the previous position to the current one, so a step never skips a
             // collider.
@@ -252,7 +255,7 @@ public class Bullet : MonoBehaviour
                         bloodDecal.position = hitInfo.point - initForward * .5f;
                         bloodDecal.LookAt(bloodDecal.position + initForward + Vector3.down * .25f);
                         bloodDecal.Rotate(0, Random.Range(-15, 15), Random.Range(-15, 15), Space.Self);
-                        var cc = Mathf.Clamp(bloodDecal.eulerAngles.x, -45, 45);
+                        var cc = Mathf.Clamp(Mathf.DeltaAngle(0, bloodDecal.eulerAngles.x), -45, 45);
                         var decalEuler = bloodDecal.eulerAngles;
                         decalEuler.x = cc;
                         bloodDecal.eulerAngles = decalEuler;
@@ -299,7 +302,9 @@ public class Bullet : MonoBehaviour
                 if (isCinematic)
                 {
                     renderer.enabled = false;
-                    // Stays active so the camera holds on the kill. CinematicEnd deactivates it.
+                    // Stays active so the camera holds on the hit, and hits nothing more.
+                    // CinematicEnd deactivates it.
+                    isDead = true;
                     Invoke("CinematicEnd", .5f);
                 }
                 else

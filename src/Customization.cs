@@ -36,7 +36,7 @@ public class Customization : MonoBehaviour
 	public virtual void Confirmation ( float dT  ){
 		if(Input.GetMouseButtonUp(0) || Input.GetKeyDown (KeyCode.Escape) )
 			if(upgrade.gameObject.activeSelf)
-				if(upgrade.HitTest(Input.mousePosition)){
+				if(upgrade.HitTest(Input.mousePosition) && !Input.GetKeyDown (KeyCode.Escape)){
 			// Each cost below must match the "COST" text built in List, or the player sees one
 			// price and pays another.
 			switch(selectedUpgrade){

@@ -175,13 +175,13 @@ public virtual float Shoot ()
 	
 		if (ammo > 0)
 		{
-			ammo--;
 			// Round-robin search starting after the last slot used.
 			for (i=0; i<bulletPool.Count; i++)
 			{
 				bulletCtr++;
 				if(bulletCtr >= bulletPool.Count) bulletCtr = 0;
 				if((bulletPool[bulletCtr] as Bullet).gameObject.activeSelf==false){
+					ammo--;
 					(bulletPool[bulletCtr] as Bullet).Spawn(muzzlePoint.position, transform.eulerAngles, damageFinal, 999);
 
 					if (SettingData.sound)

@@ -75,8 +75,9 @@ public class HoloGUIManager : UnityEngine.MonoBehaviour
     public virtual void Update()
     {
        
-       // Hidden whenever the frame's deltaTime is zero, which is the case while timeScale is 0.
-       circBar.gameObject.SetActive(Time.deltaTime > 0);
+       // Shown while the last CircBarUpdate value is above zero, and hidden whenever the frame's
+       // deltaTime is zero, which is the case while timeScale is 0.
+       circBar.gameObject.SetActive(Time.deltaTime > 0 && circBarMat.mainTextureOffset.x > 0);
        
        
 

@@ -206,7 +206,7 @@ public class ItemManager : MonoBehaviour
 		wheelSize-= dT*50;
 		wheelSize = Mathf.Clamp(wheelSize, 0, 15);
 		for(i=0;i<guns.Length;i++){
-			float zValue = -(15-wheelSize) - Mathf.Cos(0.0174532924f*((i+equippedGun)*clickSize))*wheelSize;
+			float zValue = -(15-wheelSize) - Mathf.Cos(0.0174532924f*((i-equippedGun)*clickSize))*wheelSize;
 			Vector3 position = guns[i].transform.position;
 			position.z = zValue;
 			guns[i].transform.position = position;
@@ -228,7 +228,7 @@ public class ItemManager : MonoBehaviour
 				guns[i].transform.eulerAngles = angles;}
 				guns[i].gameObject.SetActive(true);
 			}else{
-				float xValue = Mathf.Sin(0.0174532924f*((i+equippedGun)*clickSize))*wheelSize;
+				float xValue = Mathf.Sin(0.0174532924f*((i-equippedGun)*clickSize))*wheelSize;
 				position = guns[i].transform.position;
 				position.x = xValue;
 				guns[i].transform.position = position;

@@ -386,10 +386,9 @@ public class MainMenu : MenuParent {
 
         if (inboxClaimItemBtn.gameObject.activeInHierarchy && inboxClaimItemBtn.HitTest(Input.mousePosition) && PlayerData.receivedPoint > 0)
         {
-          // Costs one point and grants one of three items at random. src is 0, 1 or 2 for
-          // Random.value below 1.
+          // Costs one point and grants one of three items at random. src is 0, 1 or 2.
           PlayerData.receivedPoint --;
-          int src = (int)Mathf.Floor(Random.value * 3);
+          int src = Random.Range(0, 3);
           if (src == 0) PlayerData.magnum ++;
           if (src == 1) PlayerData.reflex ++;
           if (src == 2) PlayerData.adrenaline ++;

@@ -54,10 +54,12 @@ public class Sniper : MonoBehaviour {
 	
 	void ScanTarget (float dt) {
 		if(zombies == null) return;
-		targetI = (int)(Random.value*zombies.Count);
+		targetI = Random.Range(0, zombies.Count);
 		// Walks forward cyclically from the random index and stops at the first zombie that is
-		// active or has no health left.
+		// active or has no health left. With none such, it scans again next frame.
+		int left = zombies.Count;
 		while(!(zombies[targetI] as Zombie).gameObject.activeSelf && (zombies[targetI] as Zombie).health.health > 0)	{
+			if(--left == 0) return;
 			targetI++;
 			targetI %= zombies.Count;
 		}

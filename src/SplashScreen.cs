@@ -67,7 +67,7 @@ public class SplashScreen : MonoBehaviour {
     
     private void ShowBack (float dT) {
         // show back
-        backColor.r = (byte)(backColor.r + dT*250);
+        backColor.r = (byte)Mathf.Min(backColor.r + dT*250, 255);
         backMat.color =  backColor;
         if (backColor.r>=250) {
             backColor.r = 255;       

@@ -94,7 +94,7 @@ public class Survivor : MonoBehaviour {
 		gameObject.SetActive(true);
 		beacon.SetActive(true);
 		SetRigidBodiesKinematic(true);
-		animation.Play("Run");
+		if(anim)anim.Play("Run");
 		
 	}
 
@@ -161,6 +161,7 @@ public class Survivor : MonoBehaviour {
 	public LayerMask zLayer;
 	
 	public virtual void OnTriggerStay(Collider collida){
+		if(health.health <= 0) return;
 
 		if(collida.transform.root.CompareTag("Enemy")
 		   ){ 
@@ -216,7 +217,7 @@ public class Survivor : MonoBehaviour {
 	}
 
 	public virtual void OnTriggerExit(Collider collida){
-		
+		if(health.health <= 0) return;
 		anim.CrossFade("Run");
 		navAgent.speed = runSpeed ;
 	}

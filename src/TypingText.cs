@@ -15,8 +15,8 @@ public class TypingText : UnityEngine.MonoBehaviour
 
     public virtual void OnEnable()
     {
-        // The text is captured only while word is null. OnDisable clears it, so on each enable the
-        // label's current text is taken again.
+        // The text is captured only while word is null. OnDisable puts the whole text back and
+        // clears it, so on each enable the label's current text is taken again.
         if (Boo.Lang.Runtime.RuntimeServices.op_Equality(word, null)) word = this.guiText.text.ToCharArray();
         this.guiText.text = string.Empty;
         // Starting at -1 lets the first tick show the character at index 0.
@@ -27,6 +27,7 @@ public class TypingText : UnityEngine.MonoBehaviour
 
     public virtual void OnDisable()
     {
+        this.guiText.text = new string(word);
         word = null;
         CancelInvoke("TypeText");
     }

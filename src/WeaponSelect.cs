@@ -93,7 +93,7 @@ public class WeaponSelect : MonoBehaviour {
 		if(Input.GetMouseButtonUp(0)||(Input.GetKeyDown(KeyCode.Escape))) {
 			
 			if (purchaseBtn.gameObject.activeSelf) {
-                    if (purchaseBtn.HitTest(Input.mousePosition)) {
+                    if (purchaseBtn.HitTest(Input.mousePosition) && !Input.GetKeyDown(KeyCode.Escape)) {
                         // Requires at least the price in cash.
                         if (PlayerData.cash>=currentGun.price) {
                             // buy the gun

@@ -95,10 +95,6 @@ public class ZombieManager : MonoBehaviour {
 		randomPos.z=Random.Range(player.position.z-20,camTarget.position.z+20);
 		else
 		randomPos.z=Random.Range(camTarget.position.z-20,player.position.z+20);
-        // The integer overload excludes the upper bound, so x and z come out as whole numbers from
-        // -50 to 49.
-        randomPos.x=Random.Range(-50, 50);
-        randomPos.z=Random.Range(-50, 50);
         return randomPos;
 	}
 	float spAngle;

@@ -85,6 +85,9 @@ namespace Tests
             Assert.False(PlayerData.sniperSupport);
             Assert.Equal(0, PlayerPrefs.GetInt("sniperSupport"));
             float x = Game.Find("banner1").transform.position.x;
+            GameObject typing = Game.Find("DayStart");
+            typing.SetActive(false);
+            typing.SetActive(true);
             Game.Do("wait 2.5");
             Assert.Matches(new Regex("^\nDAY 4\n1[78]00 DAWN\nDOWNTOWN$"), Game.Get<GUIText>("DayStart").text);
             Assert.True(Game.Find("banner1").transform.position.x < x - .5f);
@@ -213,6 +216,33 @@ namespace Tests
         }
 
         [Fact]
+        public void J22_SlowMotionShotThatHitsSomethingElseOrRunsOutStillEnds()
+        {
+            Play(() => PlayerData.primary = "Barrett");
+            Aim();
+            Zombie z = Target(Pool()[1], 1.7f);
+            Game.Do("key Space");
+            Bullet[] bullets = Host.SceneObjects.Select(g => g.GetComponent<Bullet>()).Where(b => b).ToArray();
+            Bullet shot = bullets.Single(b => b.gameObject.activeSelf);
+            var crate = new GameObject("Crate", typeof(BoxCollider), typeof(Health)).GetComponent<Health>();
+            crate.transform.position = Vector3.Lerp(shot.transform.position, z.transform.Find("Head").position, .5f);
+            crate.maxHealth = crate.health = 1000;
+            Func<bool> ended = () => { for (int i = 0; i < 100 && !Me.gameObject.activeSelf; i++) Game.Do("wait 0.1"); return Me.gameObject.activeSelf; };
+            Assert.True(ended());
+            Assert.Equal((1000f - shot.damage, 1f), (crate.health, Time.timeScale));
+            crate.gameObject.SetActive(false);
+            foreach (Bullet b in bullets) b.life = .01f;
+            Game.Do("wait 3");
+            Target(z, 1.7f);
+            Game.Do("key Space");
+            Assert.False(Me.gameObject.activeSelf);
+            Assert.True(ended());
+            Assert.Equal((1f, false), (Time.timeScale, Game.Find("SlowMoCam").activeSelf));
+            Assert.True(z.health.health > 0);
+            Game.NoErrors();
+        }
+
+        [Fact]
         public void J23_ZombiesSpawnOutOfViewWanderAndChaseAndAttack()
         {
             Play(() => PlayerData.level = 10);
@@ -221,6 +251,9 @@ namespace Tests
             Zombie[] up = pool.Where(z => z.gameObject.activeSelf).ToArray();
             Assert.InRange(up.Length, 7, 10);
             Assert.All(up, z => Assert.Equal(0, z.transform.position.y, 3));
+            Vector3 a = Me.transform.position, b = Me.camTarget.position;
+            Assert.All(up, z => Assert.InRange(z.transform.position.x, Mathf.Min(a.x, b.x) - 20, Mathf.Max(a.x, b.x) + 20));
+            Assert.All(up, z => Assert.InRange(z.transform.position.z, a.z - 20, b.z + 20));
             Vector3[] at = up.Select(z => z.transform.position).ToArray();
             Func<bool> wander = () => up.Any(z => z.transform.position != at[Array.IndexOf(up, z)] && z.animation.IsPlaying("Walk"));
             for (int i = 0; i < 20 && !wander(); i++) Game.Do("wait 0.5");
@@ -293,6 +326,9 @@ namespace Tests
             Assert.Equal(Color.red, Lamp(s).color);
             for (int i = 0; i < 40 && life.health > 0; i++) Game.Do("wait 0.1");
             Game.Do("wait 0.1");
+            s.OnTriggerStay(ahead.collider);
+            s.OnTriggerExit(ahead.collider);
+            Assert.Equal((false, 0f), (s.animation.isPlaying, agent.speed));
             Assert.Equal(5, PlayerData.survivorsKilledToday);
             Assert.True(Achievments.bigZeroFGiven);
             Game.Do("wait 5");
@@ -433,7 +469,9 @@ namespace Tests
             Assert.Contains(sniper.position + Vector3.up * .6519763f, posts);
             Assert.True(Vector3.Distance(sniper.position, Me.transform.position) > 5);
             Game.Do("wait 0.05");
-            Zombie z = Target(Pool()[1], 0);
+            Zombie[] pool = Pool();
+            Assert.True(System.Threading.Tasks.Task.Run(() => Game.Do("wait 1.1")).Wait(10000));
+            Zombie z = Target(pool[1], 0);
             int s;
             for (s = 0; s < 40 && z.health.health > 0; s++) Game.Do("wait 0.25");
             Assert.Equal((0f, 1, 10), (z.health.health, PlayerData.zombieKilledToday, PlayerData.cash));
@@ -560,7 +598,13 @@ namespace Tests
             Game.Do("tap Item1", "tap Item2");
             Assert.Equal((2, .2f, 1, 1), (Bullet.damageMultiplier, Time.timeScale, PlayerData.magnum, PlayerData.reflex));
             Assert.Equal(("X1", "X1"), (holo.item1Count.text, holo.item2Count.text));
-            Assert.True(holo.IsInvoking("ResetBulletDamage") && holo.IsInvoking("ResetBulletTime") && holo.circBar.activeSelf);
+            Assert.True(holo.IsInvoking("ResetBulletDamage") && holo.IsInvoking("ResetBulletTime"));
+            holo.CircBarUpdate(1, 2);
+            Game.Do("wait 0.1");
+            Assert.True(holo.circBar.activeSelf);
+            holo.CircBarUpdate(0, 2);
+            Game.Do("wait 0.1");
+            Assert.False(holo.circBar.activeSelf);
             Game.NoErrors();
         }
 

@@ -21,6 +21,10 @@ namespace Tests
             Game.Do("wait 4");
             Assert.Equal("LogIn", Application.loadedLevelName);
             Game.NoErrors();
+            Game.Start();
+            Time.timeScale = 2;
+            Game.Do("wait 9");
+            Assert.Equal("LogIn", Application.loadedLevelName);
         }
 
         [Fact]

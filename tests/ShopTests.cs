@@ -216,7 +216,10 @@ namespace Tests
             Game.Do("mouse 400 240", "drag -400 0");
             Assert.Equal(new[] { "SVD", "DRAGUNOV", "2000" }, new[] { "gunName", "gunName2", "priceLabel" }.Select(Text));
             Assert.StartsWith("15\n10\n50\n3X", Text("stats"));
-            Game.Do("click purchaseBtn");
+            Host.MouseTo(Host.CentreOf(Game.Get<GUITexture>("purchaseBtn")));
+            Game.Do("key Escape", "wait 0.3");
+            Assert.Equal((2000, ShopStatus.shopMenu), (PlayerData.cash, Shop.currentMenu));
+            Game.Do("click weaponBtn", "wait 0.6", "mouse 400 240", "drag -400 0", "click purchaseBtn");
             Assert.Equal(0, PlayerData.cash);
             Assert.Equal("SVD", PlayerPrefs.GetString("primary"));
             Assert.Contains("SVD", PlayerData.ownedPrimary);
@@ -240,7 +243,11 @@ namespace Tests
             Game.Do("click startBtn", "wait 0.3", "click weaponBtn", "wait 0.6", "click customizeBtn", "wait 0.3", "click damageBtn");
             Assert.True(Shown("Customization/confirmation"));
             Assert.Equal(new[] { "UPGRADE DAMAGE", "10", "11", "COST 25" }, new[] { "confirmationText", "from", "to", "cost" }.Select(Text));
-            Game.Do("click upgrade", "click accuracyBtn", "click upgrade", "click stabilityBtn", "click upgrade", "click magCapBtn", "click upgrade");
+            Host.MouseTo(Host.CentreOf(Game.Get<GUITexture>("upgrade")));
+            Game.Do("key Escape");
+            Assert.False(Shown("Customization/confirmation"));
+            Assert.Equal(145, PlayerData.cash);
+            Game.Do("click damageBtn", "click upgrade", "click accuracyBtn", "click upgrade", "click stabilityBtn", "click upgrade", "click magCapBtn", "click upgrade");
             Gun m24 = Shop.currentGun;
             Assert.Equal(0, PlayerData.cash);
             Assert.Equal(new[] { 1, 1, 1, 1 }, new[] { m24.damageLevel, m24.zoomLevel, m24.stabilityLevel, m24.magLevel });
