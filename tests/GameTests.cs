@@ -195,18 +195,30 @@ namespace Tests
             Game.NoErrors();
         }
 
-        [Fact]
-        public void J22_FatalHeadShotPlaysTheSlowMotionCameraAndKnocksTheBody()
+        /// <summary>A Barrett, loaded and zoomed, with a standing zombie's head on its aim: a shot there is a fatal head shot.</summary>
+        static Zombie HeadInTheBarrettsAim()
         {
             Play(() => PlayerData.primary = "Barrett");
             Aim();
-            Zombie z = Target(Pool()[1], 1.7f);
+            return Target(Pool()[1], 1.7f);
+        }
+
+        /// <summary>Waits up to 10 s for the slow-motion shot to end and give the player back.</summary>
+        static bool SlowMotionEnds()
+        {
+            for (int i = 0; i < 100 && !Me.gameObject.activeSelf; i++) Game.Do("wait 0.1");
+            return Me.gameObject.activeSelf;
+        }
+
+        [Fact]
+        public void J22_FatalHeadShotPlaysTheSlowMotionCameraAndKnocksTheBody()
+        {
+            Zombie z = HeadInTheBarrettsAim();
             Game.Do("key Space", "wait 0.1");
             Assert.True(Game.Find("SlowMoCam").activeSelf && Game.Find("Avatar").activeSelf);
             Assert.False(Game.Find("Player").activeSelf);
             Assert.True(Time.timeScale < 1);
-            float t = 0;
-            while (!Game.Find("Player").activeSelf && t < 10) { Game.Do("wait 0.1"); t += .1f; }
+            Assert.True(SlowMotionEnds());
             Assert.False(Game.Find("SlowMoCam").activeSelf || Game.Find("Avatar").activeSelf);
             Assert.Equal(1, Time.timeScale);
             Assert.Equal(0, z.health.health);
@@ -218,17 +230,14 @@ namespace Tests
         [Fact]
         public void J22_SlowMotionShotThatHitsSomethingElseOrRunsOutStillEnds()
         {
-            Play(() => PlayerData.primary = "Barrett");
-            Aim();
-            Zombie z = Target(Pool()[1], 1.7f);
+            Zombie z = HeadInTheBarrettsAim();
             Game.Do("key Space");
             Bullet[] bullets = Host.SceneObjects.Select(g => g.GetComponent<Bullet>()).Where(b => b).ToArray();
             Bullet shot = bullets.Single(b => b.gameObject.activeSelf);
             var crate = new GameObject("Crate", typeof(BoxCollider), typeof(Health)).GetComponent<Health>();
             crate.transform.position = Vector3.Lerp(shot.transform.position, z.transform.Find("Head").position, .5f);
             crate.maxHealth = crate.health = 1000;
-            Func<bool> ended = () => { for (int i = 0; i < 100 && !Me.gameObject.activeSelf; i++) Game.Do("wait 0.1"); return Me.gameObject.activeSelf; };
-            Assert.True(ended());
+            Assert.True(SlowMotionEnds());
             Assert.Equal((1000f - shot.damage, 1f), (crate.health, Time.timeScale));
             crate.gameObject.SetActive(false);
             foreach (Bullet b in bullets) b.life = .01f;
@@ -236,7 +245,7 @@ namespace Tests
             Target(z, 1.7f);
             Game.Do("key Space");
             Assert.False(Me.gameObject.activeSelf);
-            Assert.True(ended());
+            Assert.True(SlowMotionEnds());
             Assert.Equal((1f, false), (Time.timeScale, Game.Find("SlowMoCam").activeSelf));
             Assert.True(z.health.health > 0);
             Game.NoErrors();
