@@ -50,13 +50,13 @@ public class ShopMenuPanel : MonoBehaviour
     private ShopManager shopManager;
     public virtual void  Start()
     {
-        shopManager = ((ShopManager)(Camera.main.transform.GetComponent<ShopManager>()));
+        shopManager = Camera.main.transform.GetComponent<ShopManager>();
     }
     public virtual void  GoToGame()
     {
         loadingScreen.SetActive(true);
         transform.root.gameObject.SetActive(false);
-        ((ShopManager)(Camera.main.GetComponent<ShopManager>())).itemManager.HideGuns();
+        Camera.main.GetComponent<ShopManager>().itemManager.HideGuns();
         PlayerData.nextScene = "Game";
         Application.LoadLevel("LoadingScreen");
     }
@@ -185,9 +185,9 @@ public class ShopManager : MonoBehaviour
     public virtual void  Start()
     {
         Connection.SetBBMReceiver(this.gameObject);
-        itemManager = ((ItemManager)(GetComponent<ItemManager>()));
+        itemManager = GetComponent<ItemManager>();
         StartCoroutine(ChangeStatus(ShopStatus.mainMenu));
-        cashText = ((GUIText)(GameObject.Find("FixedAspectRatio/CashTag/Cash").GetComponent<GUIText>()));
+        cashText = GameObject.Find("FixedAspectRatio/CashTag/Cash").GetComponent<GUIText>();
         PlayerData.Load(new ActionCallable(StartGame));
         Time.timeScale = 1;
         Time.fixedDeltaTime = 0.05f * Time.timeScale;
@@ -375,12 +375,12 @@ public class ShopManager : MonoBehaviour
         }
         catch (Exception ex)
         {
-            print((object)ex.Message);
+            print(ex.Message);
         }
     }
     public virtual void ShowNotification(string text1, string text2, Boo.Lang.ICallable OnOK)
     {
-        ShowNotification(text1, text2, ((Texture2D)(null)), OnOK);
+        ShowNotification(text1, text2, null, OnOK);
     }
     public virtual void ShowNotification(string text1, string text2, Texture2D pic, Boo.Lang.ICallable OnOK)
     {
@@ -394,7 +394,7 @@ public class ShopManager : MonoBehaviour
         } else
         {
             ((notification.transform.FindChild("Pic")).guiTexture).enabled = true;
-            (notification.transform.FindChild("Pic")).guiTexture.texture = ((Texture)(pic));
+            (notification.transform.FindChild("Pic")).guiTexture.texture = pic;
             ((notification.transform.FindChild("Pic/Side Text")).guiText).text = text1;
             ((notification.transform.FindChild("Top Text")).guiText).text = string.Empty;
             ((notification.transform.FindChild("Bottom Text")).guiText).text = string.Empty;
@@ -501,7 +501,7 @@ public class ShopManager : MonoBehaviour
         cashText.text = "" + PlayerData.cash;
         if (SettingData.music)
         {
-            ((AudioSource)(Camera.main.GetComponent<AudioSource>())).Play();
+            Camera.main.GetComponent<AudioSource>().Play();
         }
         itemManager.StartGame();
         itemManager.ShowGuns();

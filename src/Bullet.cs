@@ -214,7 +214,7 @@ public class Bullet : MonoBehaviour
             {
                 hitBlood = false;
                 hitRoot = hitInfo.transform.root;
-                if ((Health)hitRoot.GetComponent(typeof(Health)))
+                if (hitRoot.GetComponent(typeof(Health)))
                 {
                     var localEuler = transform.localEulerAngles;
                     localEuler.z = 0;
@@ -238,9 +238,9 @@ public class Bullet : MonoBehaviour
                     }
                     if (isDead)
                     {
-                        if ((Zombie)hitRoot.GetComponent(typeof(Zombie)))
+                        if (hitRoot.GetComponent(typeof(Zombie)))
                             ((Zombie)hitRoot.GetComponent(typeof(Zombie))).SetRigidBodiesKinematic(false, initForward * (5 + damage * .0025f));
-                        if ((Survivor)hitRoot.GetComponent(typeof(Survivor)))
+                        if (hitRoot.GetComponent(typeof(Survivor)))
                             ((Survivor)hitRoot.GetComponent(typeof(Survivor))).SetRigidBodiesKinematic(false);
 
                         if (hitInfo.rigidbody)

@@ -83,11 +83,11 @@ public class Login : MonoBehaviour
 			string[] query = str.Split('?');
 			// Messages without "?" or "=" throw here and are shown as a login failure by the
 			// catch.
-			string[] param = (query[1] as string).Split('&');
+			string[] param = query[1].Split('&');
 			int i;
 			for(i=0;i<param.Length;i++){
-				if((param[i] as string).IndexOf("bbmId")>=0){
-					Connection.bbmID = ((param[i] as string).Split('=')[1]);
+				if(param[i].IndexOf("bbmId")>=0){
+					Connection.bbmID = param[i].Split('=')[1];
 					Connection.isGuest = false;
 					PlayerPrefs.SetString("bbmid",Connection.bbmID);
 					loadingScreen.SetActive(true);

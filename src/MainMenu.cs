@@ -364,8 +364,8 @@ public class MainMenu : MenuParent {
         inboxBars[i].gameObject.SetActive(i < PlayerData.receivedPoint);
       }
 
-      ((Button) (inboxClaimItemBtn.GetComponent(typeof(Button)) as Button)).enabled = (PlayerData.receivedPoint > 0);
-      ((Button) (inboxClaimHelpBtn.GetComponent(typeof(Button)) as Button)).enabled = (PlayerData.receivedPoint >= 20);
+      (inboxClaimItemBtn.GetComponent(typeof(Button)) as Button).enabled = (PlayerData.receivedPoint > 0);
+      (inboxClaimHelpBtn.GetComponent(typeof(Button)) as Button).enabled = (PlayerData.receivedPoint >= 20);
 
       if (PlayerData.receivedPoint <= 0)
         inboxClaimItemBtn.texture = claimItemImages[0];

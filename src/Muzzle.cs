@@ -23,9 +23,8 @@ public class Muzzle : MonoBehaviour
 		{
 			// The int overload of Random.Range excludes the max, so the spin is a whole degree
 			// from 0 to 359.
-			float zoz = (float)(Random.Range(0,360));
 			Vector3 rotation = transform.eulerAngles;
-			rotation.z = zoz;
+			rotation.z = Random.Range(0,360);
 			transform.eulerAngles = rotation;
 		}
 		gameObject.SetActive(true);

@@ -246,7 +246,7 @@ public class Survivor : MonoBehaviour {
 			// Copies the first five area costs from Invisibarrier so survivors route around its
 			// barriers; assumes layerCost holds at least five entries.
 			for( i = 0 ; i < 5 ; ++i)
-				navAgent.SetLayerCost(i ,(float)(int)(Invisibarrier.layerCost[i])) ;
+				navAgent.SetLayerCost(i ,(int)Invisibarrier.layerCost[i]) ;
 
 			this.navAgent.SetDestination(dest);
 		}

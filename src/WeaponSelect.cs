@@ -33,11 +33,11 @@ public class WeaponSelect : MonoBehaviour {
 		shopManager = (Camera.main.transform.GetComponent(typeof(ShopManager)) as ShopManager); 
 		currentGun = gun;
 		
-		if (gun.codeName.IndexOf("_"[0])<0) {
+		if (gun.codeName.IndexOf('_')<0) {
 					gunName.text =" ";
 					gunName2.text = gun.codeName;
 				} else {
-					string[] parts = gun.codeName.Split("_"[0]);
+					string[] parts = gun.codeName.Split('_');
 					gunName.text = parts[0];
 					gunName2.text = parts[1];
 				}
@@ -129,7 +129,7 @@ public class WeaponSelect : MonoBehaviour {
 			if (equipBtn.gameObject.activeSelf) {
                     if (equipBtn.HitTest(Input.mousePosition)) {
                         shopManager.currentGun = shopManager.itemManager.EquipWeapon();
-                        PlayerData.primary = (currentGun.gameObject.name as string).Replace("(Clone)",string.Empty);
+                        PlayerData.primary = currentGun.gameObject.name.Replace("(Clone)",string.Empty);
                         currentGun.audio.clip = currentGun.reloadSound;
                         currentGun.audio.time = 1f;
                         currentGun.audio.Play();
