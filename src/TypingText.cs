@@ -17,7 +17,7 @@ public class TypingText : UnityEngine.MonoBehaviour
     {
         // The text is captured only while word is null. OnDisable puts the whole text back and
         // clears it, so on each enable the label's current text is taken again.
-        if (Boo.Lang.Runtime.RuntimeServices.op_Equality(word, null)) word = this.guiText.text.ToCharArray();
+        if (word == null) word = this.guiText.text.ToCharArray();
         this.guiText.text = string.Empty;
         // Starting at -1 lets the first tick show the character at index 0.
         index = -1;
@@ -38,7 +38,7 @@ public class TypingText : UnityEngine.MonoBehaviour
         // shows nothing.
         if (index < word.Length - 1) index++;
         else return;
-        this.guiText.text = Boo.Lang.Runtime.RuntimeServices.op_Addition(this.guiText.text, word[index].ToString());
+        this.guiText.text += word[index];
         if (sound) audio.PlayOneShot(sound);
     }
 }
