@@ -31,7 +31,7 @@ public class Heli : MonoBehaviour
         me = transform;
         // Update runs whichever step is stored here, passing Time.deltaTime. DayEnd switches it to
         // FlyOut.
-        action = new StepCallable(FlyIn);
+        action = new FloatCallable(FlyIn);
     }
 
     public virtual void Update()
@@ -42,7 +42,7 @@ public class Heli : MonoBehaviour
 
     public virtual void DayEnd()
     {
-        action = new StepCallable(FlyOut);
+        action = new FloatCallable(FlyOut);
     }
 
     public virtual void FlyOut(float dT)
@@ -110,22 +110,5 @@ public class Heli : MonoBehaviour
 
     public virtual void Main ()
     {
-    }
-
-    class StepCallable : ICallable
-    {
-        readonly System.Action<float> step;
-
-        public StepCallable(System.Action<float> step)
-        {
-            this.step = step;
-        }
-
-        public object Call(object[] args)
-        {
-            // args[0] must be a boxed float.
-            step((float)args[0]);
-            return null;
-        }
     }
 }

@@ -121,20 +121,4 @@ public class Pause : UnityEngine.MonoBehaviour
 	        	}
         	}
     }
-
-    /// <summary>
-    /// Wraps a C# delegate as a Boo ICallable for PlayerData.Save; any call arguments are ignored.
-    /// </summary>
-    private sealed class ActionCallable : ICallable
-    {
-        private readonly Action action;
-
-        public ActionCallable(Action action) { this.action = action; }
-
-        public object Call(object[] args)
-        {
-            action();
-            return null;
-        }
-    }
 }
