@@ -318,8 +318,8 @@ public class ShopManager : MonoBehaviour
         }
         try
         {
-            UnityScript.Lang.Array qmsg = new UnityScript.Lang.Array(str.Split('?'));
-            UnityScript.Lang.Array msg = new UnityScript.Lang.Array((qmsg[1] as string).Split('&'));
+            UnityScript.Lang.Array query = new UnityScript.Lang.Array(str.Split('?'));
+            UnityScript.Lang.Array msg = new UnityScript.Lang.Array((query[1] as string).Split('&'));
             string token = null;
             string bbmId = null;
             if (str.IndexOf("contactPickerResponse") >= 0)
@@ -340,16 +340,16 @@ public class ShopManager : MonoBehaviour
                         Connection.bbmMessageBuffer.Add(str);
                         return ;
                     }
-                    string mes = WWW.UnEscapeURL(GetValueFromString(msg, "context"));
-                    if (mes.IndexOf(Connection.bbmID) < 0 && mes.IndexOf("reinforcement") >= 0)
+                    string context = WWW.UnEscapeURL(GetValueFromString(msg, "context"));
+                    if (context.IndexOf(Connection.bbmID) < 0 && context.IndexOf("reinforcement") >= 0)
                     {
-                        if (!((DateTime.Now - DateTime.Parse(mes.Split(',')[2].Replace("Space", " "))).TotalHours >= 24))
+                        if (!((DateTime.Now - DateTime.Parse(context.Split(',')[2].Replace("Space", " "))).TotalHours >= 24))
                         {
-                            if (!PlayerData.bbmReceivedList.Contains(mes.Split(',')[1]))
+                            if (!PlayerData.bbmReceivedList.Contains(context.Split(',')[1]))
                             {
                                 if (PlayerData.receivedPoint < 20)
                                 {
-                                    PlayerData.bbmReceivedList.Add(mes.Split(',')[1]);
+                                    PlayerData.bbmReceivedList.Add(context.Split(',')[1]);
                                     PlayerData.receivedPoint ++;
                                     mainMenu.gav3.LogEvent("Shop", "Inbox", "Received Help via BBM");
                                     ShowNotification("MESSAGE", "You got a reinforcement.", null);

@@ -255,9 +255,9 @@ public class Bullet : MonoBehaviour
                         bloodDecal.position = hitInfo.point - initForward * .5f;
                         bloodDecal.LookAt(bloodDecal.position + initForward + Vector3.down * .25f);
                         bloodDecal.Rotate(0, Random.Range(-15, 15), Random.Range(-15, 15), Space.Self);
-                        var cc = Mathf.Clamp(Mathf.DeltaAngle(0, bloodDecal.eulerAngles.x), -45, 45);
+                        var pitch = Mathf.Clamp(Mathf.DeltaAngle(0, bloodDecal.eulerAngles.x), -45, 45);
                         var decalEuler = bloodDecal.eulerAngles;
-                        decalEuler.x = cc;
+                        decalEuler.x = pitch;
                         bloodDecal.eulerAngles = decalEuler;
                         bloodDecal.gameObject.SetActive(true);
                     }

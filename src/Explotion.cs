@@ -45,15 +45,15 @@ public class Explotion : MonoBehaviour
         gameObject.SetActive(false);
     }
 
-    public virtual IEnumerator OnTriggerEnter(Collider collida)
+    public virtual IEnumerator OnTriggerEnter(Collider other)
     {
-        hitRoot = collida.transform.root;
+        hitRoot = other.transform.root;
         if (hitRoot.GetComponent(typeof(Health)))
         {
             // Read before Hurt, so a zombie that was already dead when hit does not add to the
             // kill count.
             zAlive = ((Health)hitRoot.GetComponent(typeof(Health))).health > 0;
-            if (((Health)hitRoot.GetComponent(typeof(Health))).Hurt(200, collida.transform, Vector3.zero))
+            if (((Health)hitRoot.GetComponent(typeof(Health))).Hurt(200, other.transform, Vector3.zero))
             {
                 if (hitRoot.GetComponent(typeof(Zombie)))
                 {
@@ -73,8 +73,8 @@ public class Explotion : MonoBehaviour
                 }
                 if (hitRoot.GetComponent(typeof(Survivor)))
                     ((Survivor)hitRoot.GetComponent(typeof(Survivor))).SetRigidBodiesKinematic(false);
-                if (collida.rigidbody)
-                    collida.rigidbody.AddExplosionForce(400, transform.position, 10, area.radius);
+                if (other.rigidbody)
+                    other.rigidbody.AddExplosionForce(400, transform.position, 10, area.radius);
             }
         }
         yield return typeof(WaitForEndOfFrame);

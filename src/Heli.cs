@@ -83,9 +83,9 @@ public class Heli : MonoBehaviour
             // Descends 5 per second until it is no higher than the pad.
             if (me.position.y > heliPad.position.y)
             {
-                Vector3 tmp_anonymous = me.position;
-                tmp_anonymous.y = me.position.y - 5 * dT;
-                me.position = tmp_anonymous;
+                Vector3 position = me.position;
+                position.y = me.position.y - 5 * dT;
+                me.position = position;
             }
             // Pitch eases toward -2 × distance, for example -20 at 10 units.
             tilt = Mathf.LerpAngle(tilt, -speed * 2, dT);

@@ -386,14 +386,14 @@ public class MainMenu : MenuParent {
 
         if (inboxClaimItemBtn.gameObject.activeInHierarchy && inboxClaimItemBtn.HitTest(Input.mousePosition) && PlayerData.receivedPoint > 0)
         {
-          // Costs one point and grants one of three items at random. src is 0, 1 or 2.
+          // Costs one point and grants one of three items at random. item is 0, 1 or 2.
           PlayerData.receivedPoint --;
-          int src = Random.Range(0, 3);
-          if (src == 0) PlayerData.magnum ++;
-          if (src == 1) PlayerData.reflex ++;
-          if (src == 2) PlayerData.adrenaline ++;
+          int item = Random.Range(0, 3);
+          if (item == 0) PlayerData.magnum ++;
+          if (item == 1) PlayerData.reflex ++;
+          if (item == 2) PlayerData.adrenaline ++;
           // % 3 keeps the item index within the three-entry range of itemNames and itemIcons.
-          shopManager.ShowNotification("YOU GOT\n" + itemNames[src % 3], string.Empty, itemIcons[src % 3], null);
+          shopManager.ShowNotification("YOU GOT\n" + itemNames[item % 3], string.Empty, itemIcons[item % 3], null);
 
           PlayerData.Save(null);
         }

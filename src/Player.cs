@@ -31,16 +31,16 @@ public class Player : MonoBehaviour {
 		// camTargets is indexed in step with camPosts.
 		camTarget=camTargets[currCamPost];
 		if(PlayerData.sniperSupport){
-			int sc=Random.Range(0,camPosts.Length);
+			int sniperPost=Random.Range(0,camPosts.Length);
 			// Shifting by one keeps the support sniper off the player's post when there is more
 			// than one post.
-			if(sc==currCamPost){
-				sc++;
-				sc%=camPosts.Length;
+			if(sniperPost==currCamPost){
+				sniperPost++;
+				sniperPost%=camPosts.Length;
 			}
-			Sniper sp = (Sniper)Instantiate(sniper);
-			sp.transform.position=camPosts[sc].position;
-			sp.transform.LookAt(camTargets[sc]);
+			Sniper supportSniper = (Sniper)Instantiate(sniper);
+			supportSniper.transform.position=camPosts[sniperPost].position;
+			supportSniper.transform.LookAt(camTargets[sniperPost]);
 		}
 	}
 
@@ -103,8 +103,8 @@ public class Player : MonoBehaviour {
 		// At 1920 pixels wide, a full-width drag turns 2.4° times the sensitivity setting at fov
 		// 45.
 		baseSensitivity=2.4f/Screen.width;
-		GameObject temp =  Resources.Load("guns/"+PlayerData.primary) as GameObject;
-		gun=(Instantiate(temp) as GameObject).GetComponent(typeof(Gun)) as Gun;
+		GameObject gunPrefab =  Resources.Load("guns/"+PlayerData.primary) as GameObject;
+		gun=(Instantiate(gunPrefab) as GameObject).GetComponent(typeof(Gun)) as Gun;
 		gunPost=transform.FindChild("GunPoint").localPosition;
 		gun.transform.parent=transform;
 		gun.transform.localPosition=gunPost;
@@ -142,10 +142,9 @@ public class Player : MonoBehaviour {
 	public Transform avatar;
 	public virtual void OnDisable (){
 		if(avatar){
-			float ay=me.eulerAngles.y;
-	        Vector3 angs = avatar.eulerAngles;
-	        angs.y = ay;
-			avatar.eulerAngles = angs;
+	        Vector3 angles = avatar.eulerAngles;
+	        angles.y = me.eulerAngles.y;
+			avatar.eulerAngles = angles;
 			avatar.gameObject.SetActive(true);
 		}
 		
@@ -208,16 +207,16 @@ public class Player : MonoBehaviour {
 			if(Input.touchCount>0){
 				for(int i=0;i<Input.touchCount;i++)
 					if(slider.gameObject.activeSelf)if(slider.guiTexture.HitTest(Input.GetTouch(i).position)){
-						float a=Mathf.Clamp(0.2f+Input.GetTouch(i).position.y/Screen.height,.43f,.8f);
-						Vector3 b=slider.transform.localPosition;
-						b.y=a;
-						slider.transform.localPosition = b;
+						float sliderY=Mathf.Clamp(0.2f+Input.GetTouch(i).position.y/Screen.height,.43f,.8f);
+						Vector3 sliderPosition=slider.transform.localPosition;
+						sliderPosition.y=sliderY;
+						slider.transform.localPosition = sliderPosition;
 					}
 			}else if(slider.gameObject.activeSelf && slider.guiTexture.HitTest(Input.mousePosition)){
-				float a=Mathf.Clamp(0.2f+Input.mousePosition.y/Screen.height,.43f,.8f);
-				Vector3 b=slider.transform.localPosition;
-				b.y=a;
-				slider.transform.localPosition = b;
+				float sliderY=Mathf.Clamp(0.2f+Input.mousePosition.y/Screen.height,.43f,.8f);
+				Vector3 sliderPosition=slider.transform.localPosition;
+				sliderPosition.y=sliderY;
+				slider.transform.localPosition = sliderPosition;
 			}
 		}
 		// Slider y 0.43 gives zoomFactor 0.5 and y 0.8 gives 1.0. With zoomFinal 8 that is a field

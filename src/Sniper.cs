@@ -41,9 +41,9 @@ public class Sniper : MonoBehaviour {
 			bulletPool.Add(tempBullet);
 		}
 		
-		var temp = transform.position;
-		temp.y = transform.position.y - 0.6519763f;
-		transform.position = temp;
+		var position = transform.position;
+		position.y = transform.position.y - 0.6519763f;
+		transform.position = position;
 		
 		act = this.ScanTarget;
 		

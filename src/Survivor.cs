@@ -155,33 +155,33 @@ public class Survivor : MonoBehaviour {
 		gameObject.SetActive(false);
 	}
 
-	#region Huds like functionality: tadaa!
+	#region Reactions to nearby zombies
 
-	Transform zeke; 
+	Transform zombie; 
 	public LayerMask zLayer;
 	
-	public virtual void OnTriggerStay(Collider collida){
+	public virtual void OnTriggerStay(Collider other){
 		if(health.health <= 0) return;
 
-		if(collida.transform.root.CompareTag("Enemy")
+		if(other.transform.root.CompareTag("Enemy")
 		   ){ 
 
-			zeke = collida.transform.root;
+			zombie = other.transform.root;
 
 			if(
-			   zeke.gameObject.activeInHierarchy  
+			   zombie.gameObject.activeInHierarchy  
 			   &&
-			   !(((Health)zeke.GetComponent(typeof(Health))).health<=0) 
+			   !(((Health)zombie.GetComponent(typeof(Health))).health<=0) 
 			   ){
 
 				// If anything blocks the line from the zombie's head height to the player, the
 				// player cannot see this zombie and the survivor ignores it.
-				if(Physics.Linecast((zeke.position + Vector3.up * 1.6f) , player.transform.position ))
+				if(Physics.Linecast((zombie.position + Vector3.up * 1.6f) , player.transform.position ))
 					return ;
 
 				// Measured from half a unit behind the survivor, so a zombie level with its
 				// shoulders still counts as ahead; at 45 degrees or more it keeps running.
-				if(Vector3.Angle(zeke.position - (me.position - me.forward*.5f) ,me.forward ) >= 45) {
+				if(Vector3.Angle(zombie.position - (me.position - me.forward*.5f) ,me.forward ) >= 45) {
 					anim.CrossFade("Run");
 					navAgent.speed = runSpeed ;
 					beaconLight.SetColor(new Color(0,255,255));
@@ -192,7 +192,7 @@ public class Survivor : MonoBehaviour {
 					
 					// A zombie seen directly ahead through zLayer makes the survivor freeze;
 					// yellow does not override a red beacon set by an attack.
-					if(Physics.Linecast((me.position + Vector3.up) , zeke.position+Vector3.up,out hitInfo,zLayer.value )){
+					if(Physics.Linecast((me.position + Vector3.up) , zombie.position+Vector3.up,out hitInfo,zLayer.value )){
 						if(hitInfo.collider.transform.root.CompareTag("Enemy"))
 						{
 							navAgent.speed = 0 ;
@@ -202,8 +202,8 @@ public class Survivor : MonoBehaviour {
 					}
 				}
 
-				if(Vector3.Distance(zeke.position,me.position)< 1.5f){
-					((Zombie)zeke.GetComponent(typeof(Zombie))).Attack(health);
+				if(Vector3.Distance(zombie.position,me.position)< 1.5f){
+					((Zombie)zombie.GetComponent(typeof(Zombie))).Attack(health);
 					beaconLight.SetColor(Color.red);
 				}
 				
@@ -216,7 +216,7 @@ public class Survivor : MonoBehaviour {
 
 	}
 
-	public virtual void OnTriggerExit(Collider collida){
+	public virtual void OnTriggerExit(Collider other){
 		if(health.health <= 0) return;
 		anim.CrossFade("Run");
 		navAgent.speed = runSpeed ;

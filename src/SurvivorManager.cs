@@ -55,9 +55,9 @@ public class SurvivorManager : MonoBehaviour {
 		// The pool holds three survivors, alternating between the first two prefabs, so survivorS
 		// needs at least two entries.
 		for(i=0;i<3;i++){
-            var a = Instantiate(survivorS[i%2]) as Survivor;
-            a.gameObject.SetActive(false);
-         npcPool.Add(a);
+            var survivor = Instantiate(survivorS[i%2]) as Survivor;
+            survivor.gameObject.SetActive(false);
+         npcPool.Add(survivor);
 	} 
 		dayEnded=false;
         // This counts down the survivors still to place. Once it reaches zero, the day-end check

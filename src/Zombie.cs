@@ -163,9 +163,9 @@ public class Zombie : MonoBehaviour {
 		
 	}
 
-	public virtual void OnTriggerStay(Collider collida){
+	public virtual void OnTriggerStay(Collider other){
 		// Other zombies entering the trigger are ignored; anything else becomes the chase target.
-		if(collida.CompareTag("Enemy"))
+		if(other.CompareTag("Enemy"))
 			return;
 		if(action !=Chase && action != Attacking ){
 			action = Chase ;
@@ -176,10 +176,10 @@ public class Zombie : MonoBehaviour {
 				audioS.Play();
 			}
 		}
-		target = collida.transform ;
+		target = other.transform ;
 	}
 	
-	public virtual void OnTriggerExit(Collider collida){
+	public virtual void OnTriggerExit(Collider other){
 		if(action !=Stray){
 			action = Stray ;
 			if(SettingData.sound){
