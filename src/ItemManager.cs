@@ -45,10 +45,10 @@ public class ItemManager : MonoBehaviour
 			Vector3 position = guns[i].transform.position;
 			// Lay guns on a circle of radius 10. Integer division rounds the angle step down, so 7
 			// guns step by 51 degrees, not 51.43.
-			position.x = Mathf.Sin(0.0174532924f*(i*360/guns.Length))*10;
+			position.x = Mathf.Sin(Mathf.Deg2Rad*(i*360/guns.Length))*10;
 			guns[i].transform.position = position;
 			position = guns[i].transform.position;
-			position.z = -Mathf.Cos(0.0174532924f*(i*360/guns.Length))*10;
+			position.z = -Mathf.Cos(Mathf.Deg2Rad*(i*360/guns.Length))*10;
 			guns[i].transform.position = position;
 			Vector3 angles = guns[i].transform.eulerAngles;
 			angles.y = 45;
@@ -160,7 +160,7 @@ public class ItemManager : MonoBehaviour
 			for(i=0;i<guns.Length;i++){
 				guns[i].gameObject.SetActive(true);
 				
-				float zValue = -(15-wheelSize) - Mathf.Cos(0.0174532924f*(-dragSize + (i+index)*clickSize))*wheelSize;
+				float zValue = -(15-wheelSize) - Mathf.Cos(Mathf.Deg2Rad*(-dragSize + (i+index)*clickSize))*wheelSize;
 				Vector3 position = guns[i].transform.position;
 				position.z = zValue;
 				guns[i].transform.position = position;
@@ -178,7 +178,7 @@ public class ItemManager : MonoBehaviour
 					Vector3 angles = guns[i].transform.eulerAngles;
 					angles.y = 45;
 					guns[i].transform.eulerAngles = angles;
-					float xValue = Mathf.Sin(0.0174532924f*(-dragSize + (i+index)*clickSize))*wheelSize;
+					float xValue = Mathf.Sin(Mathf.Deg2Rad*(-dragSize + (i+index)*clickSize))*wheelSize;
 					position = guns[i].transform.position;
 					position.x = xValue;
 					guns[i].transform.position = position;
@@ -206,7 +206,7 @@ public class ItemManager : MonoBehaviour
 		wheelSize-= dT*50;
 		wheelSize = Mathf.Clamp(wheelSize, 0, 15);
 		for(i=0;i<guns.Length;i++){
-			float zValue = -(15-wheelSize) - Mathf.Cos(0.0174532924f*((i-equippedGun)*clickSize))*wheelSize;
+			float zValue = -(15-wheelSize) - Mathf.Cos(Mathf.Deg2Rad*((i-equippedGun)*clickSize))*wheelSize;
 			Vector3 position = guns[i].transform.position;
 			position.z = zValue;
 			guns[i].transform.position = position;
@@ -228,7 +228,7 @@ public class ItemManager : MonoBehaviour
 				guns[i].transform.eulerAngles = angles;}
 				guns[i].gameObject.SetActive(true);
 			}else{
-				float xValue = Mathf.Sin(0.0174532924f*((i-equippedGun)*clickSize))*wheelSize;
+				float xValue = Mathf.Sin(Mathf.Deg2Rad*((i-equippedGun)*clickSize))*wheelSize;
 				position = guns[i].transform.position;
 				position.x = xValue;
 				guns[i].transform.position = position;
