@@ -1,13 +1,12 @@
 using System;
 
 using UnityEngine;
-using Boo.Lang;
 
 [System.Serializable]
 [AddComponentMenu("Misc/Beacon")]
-public class Beacon : UnityEngine.MonoBehaviour
+public class Beacon : MonoBehaviour
 {
-    private UnityEngine.Vector3 baseScale;
+    private Vector3 baseScale;
 
     private float timer;
 
@@ -16,7 +15,7 @@ public class Beacon : UnityEngine.MonoBehaviour
         baseScale = transform.localScale;
     }
 
-    public virtual void SetColor(UnityEngine.Color col)
+    public virtual void SetColor(Color col)
     {
         this.guiTexture.color = col;
     }
@@ -26,8 +25,8 @@ public class Beacon : UnityEngine.MonoBehaviour
         // The scale pulses between 25% and 100% of its start size. With timer advancing 5 per
         // second, it reaches full size about 1.6 times a second.
         transform.localScale = baseScale * (.25f + .75f *
-                                              (1- UnityEngine.Mathf.Abs(UnityEngine.Mathf.Sin(timer))));
-        UnityEngine.Vector3 pos = transform.position;
+                                              (1- Mathf.Abs(Mathf.Sin(timer))));
+        Vector3 pos = transform.position;
         // Depth is pinned at 99, which puts the marker in front of GUI layers that have a lower z.
         pos.z = 99;
         transform.position = pos;

@@ -319,6 +319,4 @@ public class Bullet : MonoBehaviour
 
         }
     }
-
-    public virtual void Main() { }
 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using System.Xml.Serialization;
 using System.Collections.Generic;
 
 [System.Serializable][AddComponentMenu("Manager/Day Manager")]

@@ -46,6 +46,4 @@ public class Explosive : MonoBehaviour
             gameObject.SetActive(false);
         }
     }
-
-    public virtual void Main() { }
 }

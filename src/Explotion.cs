@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Boo.Lang;
 
 [System.Serializable]
 [AddComponentMenu("Core/Explotion")]
@@ -81,9 +80,5 @@ public class Explotion : MonoBehaviour
         // Once anything touches the trigger, the next frame turns it off, so only colliders
         // entering together are hit.
         area.enabled = false;
-    }
-
-    public virtual void Main ()
-    {
     }
 }

@@ -1,44 +1,43 @@
 using System;
 
 using UnityEngine;
-using Boo.Lang;
 
 [System.Serializable]
 [AddComponentMenu("GUI/GUI Manager")]
-public class GUIManager : UnityEngine.MonoBehaviour
+public class GUIManager : MonoBehaviour
 {
-    public UnityEngine.GUIText cashText;
-    public UnityEngine.GUIText ammoText;
+    public GUIText cashText;
+    public GUIText ammoText;
 
-    public UnityEngine.Transform altCam;
-    public UnityEngine.GUITexture item1;
-    public UnityEngine.GUITexture item2;
-    public UnityEngine.GUITexture item3;
-    public UnityEngine.GUIText item1Count;
-    public UnityEngine.GUIText item2Count;
-    public UnityEngine.GUIText item3Count;
+    public Transform altCam;
+    public GUITexture item1;
+    public GUITexture item2;
+    public GUITexture item3;
+    public GUIText item1Count;
+    public GUIText item2Count;
+    public GUIText item3Count;
 
-    public UnityEngine.GUITexture pauseBtn;
+    public GUITexture pauseBtn;
 	public Pause pause;
 	
 	public GameObject circBar; 
 
-	public UnityEngine.GUIText dayText;
-	public UnityEngine.GUIText svrText;
+	public GUIText dayText;
+	public GUIText svrText;
 
-	private UnityEngine.Transform itemMask1;
-	private UnityEngine.Transform itemMask2;
-	private UnityEngine.Transform itemMask3;
+	private Transform itemMask1;
+	private Transform itemMask2;
+	private Transform itemMask3;
 
 	private Player player;
 	
-	private UnityEngine.Material circBarMat;
+	private Material circBarMat;
 	
 	private float item1CoolDown;
 	private float item2CoolDown;
 	private float item3CoolDown;
 
-    private UnityEngine.RaycastHit rayHit;
+    private RaycastHit rayHit;
 
     public virtual void Start()
     {
@@ -174,7 +173,7 @@ public class GUIManager : UnityEngine.MonoBehaviour
         
         	// The pause button responds on touch release, while the power-ups respond on touch
         	// start.
-        	if (Input.GetTouch(0).phase == UnityEngine.TouchPhase.Ended || Input.GetTouch(0).phase == UnityEngine.TouchPhase.Canceled) {
+        	if (Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(0).phase == TouchPhase.Canceled) {
         		
         		if (pauseBtn.gameObject.activeInHierarchy){
         		
@@ -185,7 +184,7 @@ public class GUIManager : UnityEngine.MonoBehaviour
         			
         		}
         
-            if (Input.GetTouch(0).phase == UnityEngine.TouchPhase.Began)
+            if (Input.GetTouch(0).phase == TouchPhase.Began)
             {
             	if(item1.gameObject.activeInHierarchy){
             		

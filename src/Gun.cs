@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using System.Xml.Serialization;
 
 [System.Serializable] [HideInInspector][AddComponentMenu("Core/Gun")]
 		

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using System.Xml.Serialization;
 
 [System.Serializable] [AddComponentMenu("Core/Health")]
 public class Health : MonoBehaviour

@@ -107,8 +107,4 @@ public class Heli : MonoBehaviour
         me.eulerAngles = angles;
         me.Translate((me.forward * speed * dT).x, 0, (me.forward * speed * dT).z, Space.World);
     }
-
-    public virtual void Main ()
-    {
-    }
 }

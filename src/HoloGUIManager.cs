@@ -1,34 +1,33 @@
 using System;
 
 using UnityEngine;
-using Boo.Lang;
 
 [System.Serializable]
 [AddComponentMenu("GUI/HoloGUI")]
-public class HoloGUIManager : UnityEngine.MonoBehaviour
+public class HoloGUIManager : MonoBehaviour
 {
     /// <summary>
     /// World-space version of the HUD: touches are hit-tested by a line cast from altCam instead of
     /// GUI hit tests, and there are no cooldown guards.
     /// </summary>
-    public UnityEngine.TextMesh cashText;
-    public UnityEngine.TextMesh ammoText;
+    public TextMesh cashText;
+    public TextMesh ammoText;
 
-    public UnityEngine.Transform altCam;
+    public Transform altCam;
     
-    public UnityEngine.TextMesh item1Count;
-    public UnityEngine.TextMesh item2Count;
-    public UnityEngine.TextMesh item3Count;
+    public TextMesh item1Count;
+    public TextMesh item2Count;
+    public TextMesh item3Count;
     
     public GameObject circBar;
 
-	public UnityEngine.TextMesh dayText;
+	public TextMesh dayText;
 	
-	public UnityEngine.TextMesh svrText;
+	public TextMesh svrText;
 	
-	private UnityEngine.Material circBarMat;
+	private Material circBarMat;
 
-    private UnityEngine.RaycastHit rayHit;
+    private RaycastHit rayHit;
 
     public virtual void Start()
     {
@@ -83,11 +82,11 @@ public class HoloGUIManager : UnityEngine.MonoBehaviour
 
         if (Input.touchCount > 0)
         {
-            if (Input.GetTouch(0).phase == UnityEngine.TouchPhase.Began)
+            if (Input.GetTouch(0).phase == TouchPhase.Began)
             {
                 // The line runs from the camera to a point 99 units deep under the touch. The
                 // first collider it hits is matched by its object name.
-                if (Physics.Linecast(altCam.position, altCam.camera.ScreenToWorldPoint(new UnityEngine.Vector3(Input.GetTouch(0).position.x, Input.GetTouch(0).position.y, 99)), out rayHit))
+                if (Physics.Linecast(altCam.position, altCam.camera.ScreenToWorldPoint(new Vector3(Input.GetTouch(0).position.x, Input.GetTouch(0).position.y, 99)), out rayHit))
                 {
                     if (rayHit.transform.name == "Item1" && PlayerData.magnum>0)
                     {

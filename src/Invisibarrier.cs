@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using System.Xml.Serialization;
 using UnityScript.Lang;
 
 [System.Serializable]

@@ -1,10 +1,9 @@
 using System;
 
 using UnityEngine;
-using Boo.Lang;
 
 [System.Serializable]
-public class Pause : UnityEngine.MonoBehaviour
+public class Pause : MonoBehaviour
 {
     /// <summary>
     /// Static and not serialized, so all instances share it. Nothing shown here sets it.
@@ -12,26 +11,24 @@ public class Pause : UnityEngine.MonoBehaviour
     [System.NonSerialized]
     public static bool isPaused;
     
-    public UnityEngine.GameObject loadingScreen;
-
-    public Pause(){}
+    public GameObject loadingScreen;
 
     public Button resumeBtn;
 	public Button settingBtn;
 	public Button backShopBtn;
 	public Button quitBtn;
 	
-	public UnityEngine.GameObject settings;
-	public UnityEngine.GameObject quitYesNo;
+	public GameObject settings;
+	public GameObject quitYesNo;
 	
-	public UnityEngine.GUITexture quitYes;
-	public UnityEngine.GUITexture quitNo;
+	public GUITexture quitYes;
+	public GUITexture quitNo;
 	
-	private UnityEngine.GameObject go;
-    private UnityEngine.Camera cam;
+	private GameObject go;
+    private Camera cam;
     private Player player;
 
-    private UnityEngine.RaycastHit rayHit;
+    private RaycastHit rayHit;
     private float timer;
 
     public virtual void Start()

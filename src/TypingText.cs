@@ -1,13 +1,12 @@
 using System;
 
 using UnityEngine;
-using Boo.Lang;
 
 [System.Serializable]
-public class TypingText : UnityEngine.MonoBehaviour
+public class TypingText : MonoBehaviour
 {
     public float letterPause = 0.2f;
-    public UnityEngine.AudioClip sound;
+    public AudioClip sound;
     public float delay;
 
     private char[] word;
