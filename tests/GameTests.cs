@@ -69,7 +69,7 @@ namespace Tests
         static bool Shown(string name) => Host.SceneObjects.Any(g => g.name == name && g.activeInHierarchy);
 
         [Fact]
-        public void J20_DayStartsWithBannerLightsMusicAndSniperNotice()
+        public void DayStartsWithBannerLightsMusicAndSniperNotice()
         {
             Play(() => { PlayerData.level = 4; PlayerData.sniperSupport = true; });
             Game.Do("wait 0.1");
@@ -98,7 +98,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J21_GunFromPackedLevelsFiresWithCooldownAndReloads()
+        public void GunFromPackedLevelsFiresWithCooldownAndReloads()
         {
             Play(() => { PlayerData.primary = "SVD"; PlayerPrefs.SetInt("gun_SVD", 3020105); });
             Game.Do("wait 7.1");
@@ -126,7 +126,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J21_DragTurnsTheViewWithinLimitsAndTheSliderSetsTheZoom()
+        public void DragTurnsTheViewWithinLimitsAndTheSliderSetsTheZoom()
         {
             Play();
             Game.Do("wait 7.1");
@@ -152,7 +152,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J21_OnThePhoneTouchesAimZoomFireReloadAndTapTheMenus()
+        public void OnThePhoneTouchesAimZoomFireReloadAndTapTheMenus()
         {
             Play(() => Application.platform = RuntimePlatform.Android);
             Game.Do("wait 7.1", "mouse 400 240");
@@ -176,7 +176,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J22_BulletsHitAndBleedOrBloomOrSpark()
+        public void BulletsHitAndBleedOrBloomOrSpark()
         {
             Play();
             Aim();
@@ -211,7 +211,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J22_FatalHeadShotPlaysTheSlowMotionCameraAndKnocksTheBody()
+        public void FatalHeadShotPlaysTheSlowMotionCameraAndKnocksTheBody()
         {
             Zombie z = HeadInTheBarrettsAim();
             Game.Do("key Space", "wait 0.1");
@@ -228,7 +228,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J22_SlowMotionShotThatHitsSomethingElseOrRunsOutStillEnds()
+        public void SlowMotionShotThatHitsSomethingElseOrRunsOutStillEnds()
         {
             Zombie z = HeadInTheBarrettsAim();
             Game.Do("key Space");
@@ -252,7 +252,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J23_ZombiesSpawnOutOfViewWanderAndChaseAndAttack()
+        public void ZombiesSpawnOutOfViewWanderAndChaseAndAttack()
         {
             Play(() => PlayerData.level = 10);
             Game.Do("wait 0.05");
@@ -286,7 +286,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J24_SurvivorAppearsOutOfSightAndRunsToTheFinish()
+        public void SurvivorAppearsOutOfSightAndRunsToTheFinish()
         {
             Play(() => PlayerData.totalSurvivorSaved = 4);
             Game.Do("wait 0.05");
@@ -307,7 +307,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J24_SurvivorRunsOnFromZombiesBehindStopsForOneAheadAndDiesOfItsAttacks()
+        public void SurvivorRunsOnFromZombiesBehindStopsForOneAheadAndDiesOfItsAttacks()
         {
             Play();
             Game.Do("wait 0.05");
@@ -346,7 +346,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J25_WholeDayEndsWithTheResultAndContinueGoesToTheShop()
+        public void WholeDayEndsWithTheResultAndContinueGoesToTheShop()
         {
             PlayFromShop();
             var manager = Game.Get<SurvivorManager>("Main Camera");
@@ -382,7 +382,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J26_PowerUpsFromTheirButtonsWhileAnyAreLeft()
+        public void PowerUpsFromTheirButtonsWhileAnyAreLeft()
         {
             Play(() => (PlayerData.magnum, PlayerData.reflex, PlayerData.adrenaline) = (5, 5, 0));
             Game.Do("wait 7.1", "tap item1", "tap item2", "tap item3");
@@ -423,7 +423,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J27_PauseStopsTimeSettingsToggleAndYesSavesAndReturnsToTheShop()
+        public void PauseStopsTimeSettingsToggleAndYesSavesAndReturnsToTheShop()
         {
             Play();
             Game.Do("wait 7.1", "key Escape", "wait 0.2");
@@ -451,7 +451,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J28_HelicopterFliesInToItsPad()
+        public void HelicopterFliesInToItsPad()
         {
             Play();
             Transform heli = Game.Find("Heli").transform, pad = Game.Find("HeliPad").transform;
@@ -470,7 +470,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J29_SupportSniperStandsOnAnotherPostAndShootsZombies()
+        public void SupportSniperStandsOnAnotherPostAndShootsZombies()
         {
             Play(() => PlayerData.sniperSupport = true);
             Transform sniper = Game.Find("SupportSniper(Clone)").transform;
@@ -491,7 +491,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J30_ShotExplosiveExplodesOnceAndKillsWhatIsInTheBlast()
+        public void ShotExplosiveExplodesOnceAndKillsWhatIsInTheBlast()
         {
             Play();
             foreach (Transform barrel in Enumerable.Range(1, 3).Select(i => Game.Find("Explosive" + i).transform))
@@ -543,7 +543,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J31_UnlockedAchievementsSaveAndPopInOneAtATime()
+        public void UnlockedAchievementsSaveAndPopInOneAtATime()
         {
             Play(() => PlayerData.adrenaline = 1);
             Game.Do("wait 0.1");
@@ -567,7 +567,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J32_HudShowsCountsAnchorsAndTheReloadCircle()
+        public void HudShowsCountsAnchorsAndTheReloadCircle()
         {
             Play(() => (PlayerData.cash, PlayerData.magnum, PlayerData.reflex, PlayerData.adrenaline) = (40, 2, 3, 4));
             Game.Do("wait 0.6");
@@ -588,7 +588,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J32_WorldSpaceHudTakesTouchesThroughItsCamera()
+        public void WorldSpaceHudTakesTouchesThroughItsCamera()
         {
             Play(() => (PlayerData.magnum, PlayerData.reflex) = (2, 2));
             Game.Do("wait 0.1");
@@ -618,7 +618,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J32_MessagesInGameAreBufferedForPlayersOnly()
+        public void MessagesInGameAreBufferedForPlayersOnly()
         {
             PlayFromShop();
             Game.Do("message deviceMessage?context=help", "message contactPickerResponse?x");

@@ -6,7 +6,7 @@ namespace Tests
     public class LogInTests
     {
         [Fact]
-        public void J1_SplashRunsItsSequenceThenLoadsLogIn()
+        public void SplashRunsItsSequenceThenLoadsLogIn()
         {
             Game.Start();
             Game.Do("wait 3.1");
@@ -28,7 +28,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J2_GuestGoesToTheShopThroughTheLoadingScreen()
+        public void GuestGoesToTheShopThroughTheLoadingScreen()
         {
             Game.Start("LogIn");
             Game.Do("wait 0.1", "click btn_guest");
@@ -38,7 +38,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J3_RegisterResponseStoresTheIdAndLoadsTheShop()
+        public void RegisterResponseStoresTheIdAndLoadsTheShop()
         {
             Game.Start("LogIn");
             Game.Do("wait 0.1", "message registerResponse?status=ok&bbmId=ABC123", "wait 0.1");
@@ -48,7 +48,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J3_LogInButtonRegistersOnAndroidOnlyAndAFailureShowsBack()
+        public void LogInButtonRegistersOnAndroidOnlyAndAFailureShowsBack()
         {
             Game.Start("LogIn");
             Game.Do("wait 0.1", "click btn_login");
@@ -66,7 +66,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J3_MalformedResponseFailsAndOtherMessagesAreBuffered()
+        public void MalformedResponseFailsAndOtherMessagesAreBuffered()
         {
             Game.Start("LogIn");
             Game.Do("wait 0.1", "message registerResponse", "wait 0.1");
@@ -78,7 +78,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J4_SavedIdGoesStraightToTheShop()
+        public void SavedIdGoesStraightToTheShop()
         {
             Game.Start("LogIn");
             Game.Do("wait 0.1", "message registerResponse?bbmId=PIN9", "wait 0.1");
@@ -90,7 +90,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J5_EscapeQuits()
+        public void EscapeQuits()
         {
             Game.Start("LogIn");
             Game.Do("wait 0.1", "key Escape");
@@ -99,7 +99,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J6_LoadingScreenLoadsTheNextScene()
+        public void LoadingScreenLoadsTheNextScene()
         {
             Game.Start("LogIn");
             PlayerData.nextScene = "Game";

@@ -32,7 +32,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J7_MainMenuShowsTheNameOpensTheShopAndAsksBeforeQuitting()
+        public void MainMenuShowsTheNameOpensTheShopAndAsksBeforeQuitting()
         {
             Game.Start("Shop");
             Connection.userName = "Sam";
@@ -51,7 +51,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J7_ComingBackFromAGameOpensTheShopMenuAndMembersSeeTheInbox()
+        public void ComingBackFromAGameOpensTheShopMenuAndMembersSeeTheInbox()
         {
             Game.Start("Shop");
             Connection.isGuest = false;
@@ -63,7 +63,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J8_AchievementPagesShowEachSlotAndMembersShareUnlockedOnes()
+        public void AchievementPagesShowEachSlotAndMembersShareUnlockedOnes()
         {
             Open(true, ("achievement_melonPopper", 1), ("achievement_theMan", 1));
             Game.Do("click achieveBtn", "wait 0.3");
@@ -86,7 +86,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J8_GuestsNeverShare()
+        public void GuestsNeverShare()
         {
             Open(false, ("achievement_theMan", 1));
             Game.Do("click achieveBtn", "wait 0.3", "click achieveNextBtn", "wait 0.1", "click shareBtn19");
@@ -97,7 +97,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J9_InboxClaimsAnItemThenHelpAndSendsHelp()
+        public void InboxClaimsAnItemThenHelpAndSendsHelp()
         {
             Open(true, ("receivedPoint", 21));
             Game.Do("click highScoreBtn", "wait 0.3");
@@ -126,7 +126,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J10_MessagesSendHelpAddPointsAndWaitWhileANotificationIsOpen()
+        public void MessagesSendHelpAddPointsAndWaitWhileANotificationIsOpen()
         {
             Open(true, ("receivedPoint", 18));
             Game.Do("message contactPickerResponse?token=T1&bbmId=FRIEND");
@@ -147,7 +147,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J11_SettingsToggleAndMusicStopsAndPlays()
+        public void SettingsToggleAndMusicStopsAndPlays()
         {
             Open();
             Game.Do("click settingsBtn", "wait 0.3", "click invertXON", "click invertYON", "click goreON", "click soundON", "click musicXON");
@@ -163,7 +163,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J11_LogOutClearsTheIdAndLoadsLogIn()
+        public void LogOutClearsTheIdAndLoadsLogIn()
         {
             Open(true);
             PlayerPrefs.SetString("bbmid", "ME");
@@ -175,7 +175,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J12_CreditsScrollWrapAndGoBack()
+        public void CreditsScrollWrapAndGoBack()
         {
             Open();
             Material credits = Game.Get<MainMenu>("MainMenu").creditMat;
@@ -189,7 +189,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J13_ShopMenuCountsItemsGoesToWeaponsAndPlaySavesAndLoads()
+        public void ShopMenuCountsItemsGoesToWeaponsAndPlaySavesAndLoads()
         {
             Open(false, ("magnum", 3), ("reflex", 4), ("adrenaline", 5), ("cash", 70));
             Game.Do("click startBtn", "wait 0.3");
@@ -207,7 +207,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J14_WheelTurnsBuysEquipsAndCustomises()
+        public void WheelTurnsBuysEquipsAndCustomises()
         {
             Open(false, ("cash", 2000));
             Game.Do("click startBtn", "wait 0.3", "click weaponBtn", "wait 0.6");
@@ -237,7 +237,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J15_CustomiseUpgradesEachStatForItsCostAndSwapsModels()
+        public void CustomiseUpgradesEachStatForItsCostAndSwapsModels()
         {
             Open(false, ("cash", 25 + 50 + 40 + 30));
             Game.Do("click startBtn", "wait 0.3", "click weaponBtn", "wait 0.6", "click customizeBtn", "wait 0.3", "click damageBtn");
@@ -262,7 +262,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J16_SuppliesSellFiveOfThePickedItemFor500()
+        public void SuppliesSellFiveOfThePickedItemFor500()
         {
             Open(false, ("cash", 500), ("magnum", 2));
             Game.Do("click startBtn", "wait 0.3", "click suppliesBtn", "wait 0.3", "click reflexBtn", "click magnumBtn");
@@ -278,7 +278,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J17_MoreCashOpensTheStoreOnceAndOnlyAPaidAnswerAddsCash()
+        public void MoreCashOpensTheStoreOnceAndOnlyAPaidAnswerAddsCash()
         {
             Open();
             Game.Do("click moreCash", "wait 0.3", "click cash500");
@@ -301,7 +301,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J18_NotificationBackClosesItReturnsAndRunsItsCallback()
+        public void NotificationBackClosesItReturnsAndRunsItsCallback()
         {
             Open();
             Game.Do("click startBtn", "wait 0.3");
@@ -325,7 +325,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J19_ProgressSurvivesASceneChangeAndANewStart()
+        public void ProgressSurvivesASceneChangeAndANewStart()
         {
             Game.Start("LogIn");
             Game.Do("wait 0.1", "click btn_guest", "wait 0.3");
